@@ -1,0 +1,18 @@
+using CommunicationDevice.Comm_Datas;
+using CommunicationDevice.Comm_Drivers;
+using SafConfigExInterface.InterfaceProduct;
+
+namespace CommunicationDevice.Comm_ConfigApp
+{
+    public interface ICommConfigApp
+    {
+        float Percent { get; set; }
+        #region 方法
+        void SetData(ICommData cCommData, IDataConfig cDataConfig, ICommSubDriver m_currentDriver, IProduct product);
+        void CommUpload();
+        void CommDownload();
+        void Comm_WriteIntoFlash();
+
+        #endregion
+    }
+}

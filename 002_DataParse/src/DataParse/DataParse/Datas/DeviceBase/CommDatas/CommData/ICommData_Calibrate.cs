@@ -1,0 +1,12 @@
+namespace CommunicationDevice.Comm_Datas
+{
+    public interface ICommData_Calibrate : ICommDataBase
+    {
+        string GetModelCodeString();
+
+
+    }
+
+
+
+}

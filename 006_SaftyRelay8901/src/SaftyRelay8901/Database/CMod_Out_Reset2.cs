@@ -1,0 +1,27 @@
+using System.Collections.Generic;
+using System.Windows;
+
+namespace SaftyRelay8901.Database
+{
+    public class CMod_Out_Reset2 : CModuleInputPort
+    {
+        public int m_NoChannel = 0; // 表示在系统级配置中的索引号
+        public CMod_Out_Reset2()
+        {
+            this.m_TypeName = "Out_Reset2";
+            this.m_DisplayName = "Out_Reset_Out2";
+            this.m_TypeCode = 216; // 这个应该是随便写的，这个应根据功能块来定，或者和模块种类是无关的。
+            this.m_IndexCalculate = 106;
+            this.m_BottomTitlevalue = null;
+
+            CPinInit initPin = new CPinInit(new CValue(false, CValue.eValueType.eBoolean, null));
+            List<CPinInit> listInit = new List<CPinInit>();
+            listInit.Add(initPin);
+
+            CPinInit out_initPin = new CPinInit(new CValue(false, CValue.eValueType.eBoolean, null));
+            List<CPinInit> out_listInit = new List<CPinInit>();
+            out_listInit.Add(out_initPin);
+            PinInitData(listInit, out_listInit);
+        }
+    }
+}
