@@ -50,5 +50,34 @@ namespace LocalTool.BaseINotify
         /// </summary>
         WarningTip,
 
+        /// <summary>
+        /// 工程操作中
+        /// </summary>
+        Operating,
+
+        /// <summary>
+        /// 显示进度
+        /// </summary>
+        ShowProgress,
+
+        /// <summary>
+        /// 按钮选择状态
+        /// </summary>
+        SelectButton,
+
+        /// <summary>
+        /// 读标签
+        /// </summary>
+        ReadTag,
+
+        /// <summary>
+        /// 写标签
+        /// </summary>
+        WriteTag,
+
+        /// <summary>
+        /// 异常中止
+        /// </summary>
+        ExceptionAbort,
     }
 }

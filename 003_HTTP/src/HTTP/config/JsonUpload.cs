@@ -17,6 +17,10 @@ namespace HTTP.JsonUpload
         List<FileInfo> DeleteFileList = new List<FileInfo>();
         string m_path;
         int Shelflife = 60;
+        /// <summary>
+        /// 上传服务器地址
+        /// </summary>
+        public static string UploadUrl = "https://mini.upload-service.example/api/buckets/";
         
         public JsonUpload(string path)
         {
@@ -60,7 +64,7 @@ namespace HTTP.JsonUpload
                     FileSystem localFileSystem = new FileSystem();
                     string key = "";
                     localFileSystem.ReadFile(_FileList[i].FullName, ref key);
-                    System.Diagnostics.Trace.WriteLine(HttpOperator.Post("https://mini.upload-service.example/api/buckets/", key, "POST", "HTTP"));
+                    System.Diagnostics.Trace.WriteLine(HttpOperator.Post(UploadUrl, key, "POST", "HTTP"));
                     DeleteFileList.Add(_FileList[i]);
                 }
                 catch(Exception ex)

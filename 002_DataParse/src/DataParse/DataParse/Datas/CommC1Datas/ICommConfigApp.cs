@@ -8,7 +8,7 @@ namespace CommunicationDevice.Comm_ConfigApp
     {
         float Percent { get; set; }
         #region 方法
-        void SetData(ICommData cCommData, IDataConfig cDataConfig, ICommSubDriver m_currentDriver, IProduct product);
+        void SetData(ICommDataBase cCommData, ICommData_Config cDataConfig, ICommSubDriver m_currentDriver, IProduct product);
         void CommUpload();
         void CommDownload();
         void Comm_WriteIntoFlash();
