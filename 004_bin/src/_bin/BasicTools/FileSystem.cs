@@ -89,13 +89,7 @@ namespace LocalTool.Tools
         /// </summary>
         public string OpenFileDialog(string initialDirectory, string filter, string title)
         {
-            Microsoft.Win32.OpenFileDialog dialog = new Microsoft.Win32.OpenFileDialog
-            {
-                InitialDirectory = initialDirectory,
-                Filter = filter,
-                Title = title
-            };
-            return dialog.ShowDialog() == true ? dialog.FileName : "";
+            return ShowDialog(new Microsoft.Win32.OpenFileDialog(), initialDirectory, filter, title);
         }
 
         /// <summary>
@@ -103,12 +97,14 @@ namespace LocalTool.Tools
         /// </summary>
         public string SaveFileDialog(string initialDirectory, string filter, string title)
         {
-            Microsoft.Win32.SaveFileDialog dialog = new Microsoft.Win32.SaveFileDialog
-            {
-                InitialDirectory = initialDirectory,
-                Filter = filter,
-                Title = title
-            };
+            return ShowDialog(new Microsoft.Win32.SaveFileDialog(), initialDirectory, filter, title);
+        }
+
+        private static string ShowDialog(Microsoft.Win32.FileDialog dialog, string initialDirectory, string filter, string title)
+        {
+            dialog.InitialDirectory = initialDirectory;
+            dialog.Filter = filter;
+            dialog.Title = title;
             return dialog.ShowDialog() == true ? dialog.FileName : "";
         }
     }
