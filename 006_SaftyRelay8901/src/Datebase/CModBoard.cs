@@ -5,13 +5,11 @@ using LocalTool;
 using LocalTool.BaseINotify;
 using System.Linq;
 
-using CSafeCommunicationBlkQ;
 using LocalTool.Tools;
 using Newtonsoft.Json;
 using System.Windows;
 using System.Windows.Media;
 using System.ComponentModel.Composition;
-using CSafeCommunicationBlkQ.CSafeClassForBlk;
 using System.Collections.ObjectModel;
 using System.Reflection;
 using System.Runtime.CompilerServices;

@@ -5,7 +5,6 @@ using System.Windows.Input;
 using System.Windows.Media;
 
 using LocalTool;
-using SaftyRelay8901.Config;
 
 namespace SaftyRelay8901
 {

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Data;
 
-using SaftyRelay8901.SmartWindow;
 using SaftyRelay8901.View;
 using SaftyRelay8901.UndoRedo;
 using SaftyRelay8901.WorkviewOperation;

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Media;
 
-using SaftyRelay8901.SmartWindow;
 using SaftyRelay8901.View;
 using SaftyRelay8901.Projects;
 using SaftyRelay8901.WorkviewOperation;

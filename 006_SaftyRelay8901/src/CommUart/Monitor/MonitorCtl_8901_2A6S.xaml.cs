@@ -1,4 +1,3 @@
-using CommonMethod.LocalTool;
 using SaftyRelay8901.Complier;
 using SaftyRelay8901.Product;
 using System;

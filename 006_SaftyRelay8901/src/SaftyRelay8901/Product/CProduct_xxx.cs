@@ -1,7 +1,6 @@
 using LocalTool;
 using LocalTool.BaseINotify;
 using Newtonsoft.Json;
-using SafConfigExInterface.InterfaceCommon;
 using SafConfigExInterface.InterfaceProduct;
 using SafConfigExInterface.InterfaceProject;
 using SafConfigExInterface.oeminterface;
@@ -80,8 +79,8 @@ namespace SaftyRelay8901.Product
         public override ICommData_Config New_ICommConfigData()
         {
             CCommData_Config_8901 cCommData_Config_8901 = new CCommData_Config_8901();
-            if(this.m_cUser.m_eAuthority == SafConfigExInterface.classUser.CUserBase.ENUM_Authority.USER ||
-                this.m_cUser.m_eAuthority == SafConfigExInterface.classUser.CUserBase.ENUM_Authority.DEFALT_USER)
+            if(this.m_cUser.m_eAuthority == SafConfigExInterface.classUser.CUserBase.ENUM_Authority.Manufacturer ||
+                this.m_cUser.m_eAuthority == SafConfigExInterface.classUser.CUserBase.ENUM_Authority.Administration)
             {
                 cCommData_Config_8901.m_LocalPassword = 0xAAAA;
             }

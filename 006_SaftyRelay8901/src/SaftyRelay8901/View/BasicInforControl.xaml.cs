@@ -61,7 +61,7 @@ namespace SaftyRelay8901.View
         /// <param name="YesorNo"></param>
         public void ControlModbusNewsletterVisibility(CProductBase.ENUM_YesorNo_MbSlaveAddr YesorNo)
         {
-            if (YesorNo == CProductBase.ENUM_YesorNo_MbSlaveAddr.YES)
+            if (YesorNo == CProductBase.ENUM_YesorNo_MbSlaveAddr.Yes)
             {
                 SetModbusNewsletter.Visibility = System.Windows.Visibility.Visible;
                 return;

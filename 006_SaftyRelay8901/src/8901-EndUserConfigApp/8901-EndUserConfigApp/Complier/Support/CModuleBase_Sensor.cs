@@ -1,6 +1,5 @@
 using System.CodeDom;
 using System.Collections.Generic;
-using SaftyRelay8901.Database.Model.Lines;
 using System.Linq;
 
 namespace SaftyRelay8901.Database
