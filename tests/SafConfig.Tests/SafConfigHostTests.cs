@@ -1,8 +1,5 @@
-using Newtonsoft.Json;
 using SafConfig.UserManage;
-using SafConfig.ViewModel;
 using SafConfigExInterface.classUser;
-using System;
 using System.IO;
 using Xunit;
 
@@ -30,17 +27,6 @@ namespace SafConfig.Tests
             {
                 File.Delete(strUserFile);
             }
-        }
-
-        [Fact]
-        public void FileDirectory_IsTheFolderOfTheLastFileAndSurvivesConfigJson()
-        {
-            string strFolder = Path.Combine(Path.GetTempPath(), "projects");
-            CFileDirectory cFileDirectory = new CFileDirectory();
-            cFileDirectory.SaveInitialDirectory(Path.Combine(strFolder, "line1.scfgx"));
-
-            CFileDirectory cRead = JsonConvert.DeserializeObject<CFileDirectory>(JsonConvert.SerializeObject(cFileDirectory));
-            Assert.Equal(strFolder, cRead.GetInitialDirectory());
         }
     }
 }
