@@ -17,5 +17,6 @@ namespace CommunicationDevice.NFC
     {
         Single =0,
         Multiple=1,
+        Performance_Test = 2,
     }
 }
