@@ -149,7 +149,7 @@ namespace AutoUpdate.Tools
                 string[] strFilePath = Directory.GetFiles(parentPath);
                 foreach (string fullPath in strFilePath)
                 {
-                    if (fullPath == filename)
+                    if (Path.GetFileName(fullPath) == filename)
                     {
                         filepath = parentPath + filename;
 
@@ -173,7 +173,7 @@ namespace AutoUpdate.Tools
                 string[] strFilePath = Directory.GetFiles(filePath);
                 foreach (string fullPath in strFilePath)
                 {
-                    if (fullPath == filename)
+                    if (Path.GetFileName(fullPath) == filename)
                     {
                         return 1;
                     }

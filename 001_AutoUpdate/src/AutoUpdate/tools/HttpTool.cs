@@ -91,7 +91,7 @@ namespace AutoUpdate.Tools
                     this.IsCanWrite = false;
                     this.LenList.Add(osize);
                     this.IsCanWrite = true;
-                    state.fileDownedSize += osize / 1024;
+                    state.FileDownedSize += osize / 1024.0;
                     if (backgroundWorker.WorkerReportsProgress)
                     {
                         backgroundWorker.ReportProgress(state.FinishedPercent, state);

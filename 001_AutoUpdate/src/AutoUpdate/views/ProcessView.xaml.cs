@@ -50,6 +50,9 @@ namespace AutoUpdate.Views
             if (bmList.Count > 0)
             {
                 this.Ads.Source = bmList[this.index];
+                this.dispatcherTimerpicture.Tick += new EventHandler(this.PictureChange);
+                this.dispatcherTimerpicture.Interval = new TimeSpan(0, 0, 3);
+                this.dispatcherTimerpicture.Start();
             }
 
             backgroundWorker = (System.ComponentModel.BackgroundWorker)this.FindResource("backgroundWorker");
@@ -132,7 +135,7 @@ namespace AutoUpdate.Views
                     goto default;
                 case UpdateStatus.FileVersionErr:
                     new MessageWindow("更新失败", UpdateFlow.cConfigData.serverDomain + "中不存在"+ UpdateFlow.cConfigData.name+ UpdateFlow.cConfigData.version + "\r\n请重新从官网下载", "确定");
-                    System.Diagnostics.Process.Start(UpdateFlow.cConfigData.webAddr);
+                    System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo(UpdateFlow.cConfigData.webAddr) { UseShellExecute = true });
                     this.backgroundWorker.Dispose();
                     this.dispatcherTimerspeed.Stop();
                     this.dispatcherTimerpicture.Stop();
