@@ -1,0 +1,32 @@
+using SafConfig.UserManage;
+using SafConfigExInterface.classUser;
+using System.IO;
+using Xunit;
+
+namespace SafConfig.Tests
+{
+    public class SafConfigHostTests
+    {
+        [Fact]
+        public void LocalUser_KeepsTheLastProjectFileButNotItsAuthority()
+        {
+            string strUserFile = Path.Combine("Json", "User.json");
+            File.Delete(strUserFile);
+            try
+            {
+                CUserManage cUserManage = new CUserManage();
+                cUserManage.m_cUserCurrent.m_eAuthority = CUserBase.ENUM_Authority.Manufacturer;
+                cUserManage.m_cUserCurrent.SaveFilePath(@"C:\projects\line1.scfgx");
+                cUserManage.WriteLocalUserFile();
+
+                CUser cUser = new CUserManage().m_cUserCurrent;
+                Assert.Equal(@"C:\projects\line1.scfgx", cUser.m_strFilePath);
+                Assert.Equal(CUserBase.ENUM_Authority.USER, cUser.m_eAuthority);
+            }
+            finally
+            {
+                File.Delete(strUserFile);
+            }
+        }
+    }
+}
