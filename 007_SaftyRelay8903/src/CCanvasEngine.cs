@@ -1,9 +1,7 @@
 using System.Security.AccessControl;
 using LocalTool.BaseINotify;
-using LocalTool.Convert;
 using SafConfigExInterface;
 using SaftyRelay8903.Database;
-using SaftyRelay8903.Exports.Interface;
 using SaftyRelay8903.Product;
 using SaftyRelay8903.Properties;
 using SaftyRelay8903.UndoRedo;

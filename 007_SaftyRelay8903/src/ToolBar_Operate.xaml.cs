@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Shapes;
 using SaftyRelay8903.WorkviewOperation;
-using LocalTool.Logger;
 using System.Windows.Data;
 using SafConfigExInterface;
 

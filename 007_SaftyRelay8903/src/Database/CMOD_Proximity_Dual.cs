@@ -1,7 +1,5 @@
 namespace SaftyRelay8903.Database
 {
-    using CommonClasses;
-    using CommonClasses.ViewModels;
     using LocalTool.Tools;
     using System.Collections.Generic;
     using System.Windows;

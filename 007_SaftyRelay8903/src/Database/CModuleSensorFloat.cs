@@ -1,6 +1,5 @@
 namespace SaftyRelay8903.Database
 {
-    using CommonClasses.ViewModels;
     using LocalTool.Tools;
     using System;
     using System.Windows;

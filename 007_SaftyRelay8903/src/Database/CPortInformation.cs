@@ -1,14 +1,11 @@
 namespace SaftyRelay8903.Database
 {
     using LocalTool.BaseINotify;
-    using LocalTool.Controls.View.CValueLinit;
     using LocalTool.Tools;
     using System.Windows.Media;
     using System.Xml.Serialization;
     using System.Windows;
     using System.Windows.Controls;
-    using LocalTool.Controls.View.MessageBox;
-    using CommonClasses.ViewModels;
     public class CPortInformation : BaseModel
     {
         private string _portName;

@@ -2,7 +2,6 @@ using SaftyRelay8903.Product;
 using LocalTool.BaseINotify;
 using SaftyRelay8903.View.ModuleView;
 using SaftyRelay8903.WorkviewOperation;
-using SaftyRelay8903.classProjects;
 
 namespace SaftyRelay8903.Database
 {

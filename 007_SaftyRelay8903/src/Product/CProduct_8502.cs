@@ -1,8 +1,5 @@
-using CommUart;
 using Newtonsoft.Json;
-using SafConfigExInterface.classMsgManage;
 using SafConfigExInterface.classUser;
-using SaftyRelay8903.CommDataAnalysis;
 using SaftyRelay8903.CommUart;
 using SaftyRelay8903.CommUart.DownloadUpload;
 using SaftyRelay8903.CommUart.Monitor;

@@ -1,12 +1,9 @@
 using LocalTool.BaseINotify;
-using SaftyRelay8903.classProjects;
 using SafConfigExInterface.classUser;
 using System;
 using System.Collections.Generic;
 using System.Windows.Controls;
-using SaftyRelay8903.WorkviewProperty;
 using SaftyRelay8903;
-using SaftyRelay8903.Serial;
 using SaftyRelay8903.CommUart;
 using SaftyRelay8903.CommUart.Monitor;
 using SaftyRelay8903.CommUart.DownloadUpload;

@@ -1,5 +1,3 @@
-using SaftyRelay8903.CommUart.CSerialPortXml.ViewModel;
-using SaftyRelay8903.Log;
 using System;
 using System.Linq;
 using System.Text;

@@ -1,7 +1,4 @@
 using LocalTool.Tools;
-using LocalTool.ViewModelApp;
-using SaftyRelay8903.CommUart.CSerialPortXml.ViewModel;
-using SaftyRelay8903.ModuleConfig.ViewModel;
 using System;
 using System.Linq;
 using SaftyRelay8903.UartProtocal;
@@ -9,7 +6,7 @@ using System.Windows;
 
 namespace SaftyRelay8903.UartProtocal
 {
-    class CUartCommDoubleMcu
+    public class CUartCommDoubleMcu
     {
 
         private const int MCU_1 = 1;
@@ -217,7 +214,7 @@ namespace SaftyRelay8903.UartProtocal
         }
 
 
-        public void ReadData(ushort address, byte length, ref byte[] dataRecv)
+        public void ReadData(ushort address, byte length, out byte[] dataRecv)
         {
             try
             {
@@ -338,7 +335,7 @@ namespace SaftyRelay8903.UartProtocal
 
         }
 
-        public bool Calibrate(byte eCali)
+        public bool Calibrate(short eCali)
         {
             try
             {
@@ -347,7 +344,7 @@ namespace SaftyRelay8903.UartProtocal
 
                 //MCU 1
                 _port.SetParam(MCU_1, 0, 0);
-                tx = _port.GenerateTxBytes_Calibrate(eCali);
+                tx = _port.GenerateTxBytes_Calibrate((byte)eCali);
                 m_cPort.Retrytimems = 2000;
                 m_cPort.UnicastMessage(tx, ref tmp);
                 _port.ParseRxBytes_Calibrate(tmp);

@@ -1,7 +1,6 @@
 using LocalTool;
 using LocalTool.BaseINotify;
 using LocalTool.Tools;
-using LocalTool.GlobalDefineSpace;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -11,7 +10,7 @@ using System.Windows.Media;
 
 namespace SaftyRelay8903.Complier
 {
-    public class CCommData_MonitorStatus_8501 : BaseModel, CommUart.ICommData_MonitorStatus
+    public partial class CCommData_MonitorStatus_8501 : BaseModel, CommUart.ICommData_MonitorStatus
     {
         public const ushort ADDRESS_Monitor = 0x01E4;
         public const byte LENGTH_Monitor = 20;

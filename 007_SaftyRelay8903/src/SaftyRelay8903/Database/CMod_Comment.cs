@@ -1,13 +1,9 @@
-using LocalTool.DataPackage.DataControl;
-using LocalTool.ViewControl.LocalUC.UC.ucAccessControl;
 using Newtonsoft.Json;
-using SaftyRelay8903.Database.Struct;
 using SaftyRelay8903.WorkviewOperation;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using SaftyRelay8903.UndoRedo;
-using SaftyRelay8903.OprDataSet;
 using LocalTool.Tools;
 using System.Xml.Serialization;
 

@@ -341,7 +341,7 @@ namespace SaftyRelay8903.Database
             set
             {
                 topTitlevalue = value;
-                this.OnPropertyChanged("topTitlevalue");
+                this.OnPropertyChanged("m_TopTitlevalue");
             }
         }
 
@@ -352,7 +352,7 @@ namespace SaftyRelay8903.Database
             set
             {
                 bottomTitlevalue = value;
-                this.OnPropertyChanged("bottomTitlevalue");
+                this.OnPropertyChanged("m_BottomTitlevalue");
             }
         }
 

@@ -1,6 +1,4 @@
-using LocalTool.DataPackage.DataControl;
 using Newtonsoft.Json;
-using SaftyRelay8903.Database.Struct;
 using SaftyRelay8903.UndoRedo;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,7 +1,4 @@
-using LocalTool.DataPackage.DataControl;
-using LocalTool.ViewControl.LocalUC.UC.ucAccessControl;
 using Newtonsoft.Json;
-using SaftyRelay8903.Database.Struct;
 using SaftyRelay8903.WorkviewOperation;
 using System.Collections.Generic;
 using System.Windows;
@@ -9,7 +6,6 @@ using System.Windows.Controls;
 using System.Windows.Data;
 using System.Windows.Input;
 using SaftyRelay8903.UndoRedo;
-using SaftyRelay8903.OprDataSet;
 using LocalTool.Tools;
 using System.Xml.Serialization;
 using System;

@@ -1,7 +1,5 @@
 using SaftyRelay8903.CommUart;
-using SaftyRelay8903.Communication;
 using SaftyRelay8903.Database;
-using SaftyRelay8903.Database.data;
 using SaftyRelay8903.Product;
 using System;
 using System.Collections.Generic;

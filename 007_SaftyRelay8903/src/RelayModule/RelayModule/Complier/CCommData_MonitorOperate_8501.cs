@@ -11,7 +11,7 @@ using System.Collections.ObjectModel;
 
 namespace SaftyRelay8903.Complier
 {
-    public class CCommData_MonitorOperate_8501 : BaseModel, ICommData_MonitorOperate
+    public partial class CCommData_MonitorOperate_8501 : BaseModel, ICommData_MonitorOperate
     {
         public class COperateValue : BaseModel
         {

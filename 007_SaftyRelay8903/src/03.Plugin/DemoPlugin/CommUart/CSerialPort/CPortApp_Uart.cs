@@ -7,7 +7,6 @@ using System.Threading;
 using System.Windows;
 
 using LocalTool.BaseINotify;
-using LocalTool.BaseLog;
 using LocalTool.Tools;
 
 namespace SaftyRelay8903.CommUart.CSerialPort

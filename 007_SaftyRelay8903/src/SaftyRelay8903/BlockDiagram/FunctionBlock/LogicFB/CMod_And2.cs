@@ -930,7 +930,7 @@ namespace SaftyRelay8903.Database
                     data = false;
                 }
             }
-            else if (bLastInput0 = true && !input0)
+            else if (bLastInput0 == true && !input0)
             {
                 bRisingEdge = false;
                 timeCountStart = time_ms;

@@ -2,7 +2,6 @@ using System.Windows;
 using System.Windows.Data;
 using System.Windows.Input;
 using System.Windows.Controls;
-using SaftyRelay8903.Hardware;
 using System.Windows.Resources;
 using System.Windows.Markup;
 using SaftyRelay8903.CommUart;
