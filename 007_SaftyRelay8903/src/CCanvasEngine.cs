@@ -107,6 +107,7 @@ namespace SaftyRelay8903.WorkviewOperation
 
     private void CModuleCollection_OnModuleContentChanged(object sender, EventArgs e)
     {
+      this.EventAfter_CanvasOperated();
     }
 
     #region 外键操作前期设定

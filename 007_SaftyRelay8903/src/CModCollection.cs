@@ -226,6 +226,10 @@ namespace SaftyRelay8903.Database {
         public CModuleBase CreateNewModuleByTypeCode(int typeCode)
         {
             CModuleBase temp = cModuleCreator.CreateModuleByTypeCode(typeCode);
+            if (temp == null)
+            {
+                return null;
+            }
             temp.OnContentDataChanged += OnModuleContentChanged;
             m_listModule.Add(temp);
             return temp;
@@ -234,6 +238,10 @@ namespace SaftyRelay8903.Database {
         public CModuleBase CreateNewModuleByTypeName(string typeName)
         {
             CModuleBase temp = cModuleCreator.CreateModuleByTypeName(typeName);
+            if (temp == null)
+            {
+                return null;
+            }
             temp.OnContentDataChanged += OnModuleContentChanged;
             m_listModule.Add(temp);
             return temp;
@@ -242,6 +250,10 @@ namespace SaftyRelay8903.Database {
         public CModuleBase CreateNewModuleByClassName(string className)
         {
             CModuleBase temp = cModuleCreator.CreateModuleByClassName(className);
+            if (temp == null)
+            {
+                return null;
+            }
             temp.OnContentDataChanged += OnModuleContentChanged;
             m_listModule.Add(temp);
             return temp;
