@@ -1,5 +1,3 @@
-// Compiled in (SAFTYRELAY8901_PROJECT) once the products and CProject compile in the plug-in.
-#if SAFTYRELAY8901_PROJECT
 using SafConfigExInterface.classUser;
 using SafConfigExInterface.InterfaceProduct;
 using SaftyRelay8901.Complier;
@@ -52,4 +50,3 @@ namespace SafConfig.Tests
         }
     }
 }
-#endif

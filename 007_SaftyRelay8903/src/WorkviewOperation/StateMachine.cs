@@ -16,7 +16,8 @@ namespace SaftyRelay8903.WorkviewOperation
         MultiSelect,
         MultiSelect_Succeed,
         MultiDrag,
-        DeleteModule
+        DeleteModule,
+        CreateNewMudule
     }
 
     /// <summary>

@@ -230,7 +230,7 @@ namespace SaftyRelay8901.Projects
 
         public void OnlineExit()
         {
-            this.m_MainArea.Mode_Monitor_ON();
+            this.m_MainArea.Mode_Monitor_OFF();
             this.m_MainArea.m_ModuleList.Content = ((object)this.m_ModulesListView);
             this.m_BaseInforView.ExitLockMode();
             this.m_eStatus = CProject.Enum_ModeStatus.eEdit;

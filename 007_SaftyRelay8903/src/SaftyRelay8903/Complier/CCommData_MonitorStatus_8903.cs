@@ -126,6 +126,12 @@ namespace SaftyRelay8903.Complier
             }
         }
 
+        /// <summary>
+        /// ERR1 / ERR2 blink (LED status 2)
+        /// </summary>
+        public Visibility m_ERR1ONVisibility => m_Err1LedStatus == 2 ? Visibility.Visible : Visibility.Hidden;
+        public Visibility m_ERR2ONVisibility => m_Err2LedStatus == 2 ? Visibility.Visible : Visibility.Hidden;
+
         private int m_Err1LedStatus
         {
             get
@@ -145,6 +151,7 @@ namespace SaftyRelay8903.Complier
                 m_ERR1Background.Freeze();
 
                 OnPropertyChanged("m_Err1LedStatus");
+                OnPropertyChanged("m_ERR1ONVisibility");
             }
         }
 
@@ -166,6 +173,7 @@ namespace SaftyRelay8903.Complier
                 m_ERR2Background.Freeze();
 
                 OnPropertyChanged("m_Err2LedStatus");
+                OnPropertyChanged("m_ERR2ONVisibility");
             }
 
             get { return _Err2LedStatus; }

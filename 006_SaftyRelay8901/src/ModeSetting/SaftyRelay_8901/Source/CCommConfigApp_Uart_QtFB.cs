@@ -13,7 +13,7 @@ namespace SaftyRelay8901.CommUart
         SaftyRelay8901.UartProtocal.CUartCommDoubleMcu cUartCommDoubleMcu;
         private int _percent = 0;
 
-        public void SetCommPort(SaftyRelay8901.CommUart.CSerialPort.CPortApp_Uart cPort)
+        public void SetCommPort(SaftyRelay8903.CommUart.CSerialPort.CPortApp_Uart cPort)
         {
             cUartCommDoubleMcu = new UartProtocal.CUartCommDoubleMcu();
             cUartCommDoubleMcu.SetPort(cPort);

@@ -194,7 +194,7 @@ namespace SaftyRelay8901.CommUart.Monitor
         void DownloadComplete()
         {
             new PromptForm(
-                System.Windows.Application.Current.FindResource("warnNotWriteFlash1") as string
+                (System.Windows.Application.Current.FindResource("warnNotWriteFlash1") as string)
                 +System.Windows.Application.Current.FindResource("warnNotWriteFlash2"),
                 null,
                 System.Windows.Application.Current.FindResource("Confirmed_Button") as string);
@@ -232,6 +232,7 @@ namespace SaftyRelay8901.CommUart.Monitor
             if (this.m_cPortApp.PortName == "") //未设置要打开的端口
             {
                 strRes = "errCOMNoSelected";
+                return false;
             }
             if (!this.m_cPortApp.IsOpend)
             {
