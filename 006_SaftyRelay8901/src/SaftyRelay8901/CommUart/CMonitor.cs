@@ -100,25 +100,13 @@ namespace SaftyRelay8901.CommUart
                     cUart.ReadData_MCU1(m_cData_MonitorOperate.GetDataAddress(), m_cData_MonitorOperate.GetDataLength(), ref operate);
                     cUart.ReadData_MCU1(m_cData_MonitorStatus.GetDataAddress(), m_cData_MonitorStatus.GetDataLength(), ref status1);
                     cUart.ReadData_MCU2(m_cData_MonitorStatus.GetDataAddress(), m_cData_MonitorStatus.GetDataLength(), ref status2);
-                    Post(context, () => Show(operate, status1, status2));
+                    CDownloadUpload.Callback(context, () => Show(operate, status1, status2));
                     Thread.Sleep(m_CycleMs);
                 }
             }
             catch (Exception e)
             {
-                Post(context, () => Abort(e));
-            }
-        }
-
-        private static void Post(SynchronizationContext context, Action action)
-        {
-            if (context == null)
-            {
-                action();
-            }
-            else
-            {
-                context.Post(state => action(), null);
+                CDownloadUpload.Callback(context, () => Abort(e));
             }
         }
 
