@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Text;
 using System.Windows;
+using Application = SaftyRelay8903.CommUart.CAppResource;
 
 namespace SaftyRelay8903.UartProtocal
 {

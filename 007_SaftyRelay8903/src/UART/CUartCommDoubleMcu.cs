@@ -3,6 +3,7 @@ using System;
 using System.Linq;
 using SaftyRelay8903.UartProtocal;
 using System.Windows;
+using Application = SaftyRelay8903.CommUart.CAppResource;
 
 namespace SaftyRelay8903.UartProtocal
 {
@@ -348,6 +349,7 @@ namespace SaftyRelay8903.UartProtocal
                 m_cPort.Retrytimems = 2000;
                 m_cPort.UnicastMessage(tx, ref tmp);
                 _port.ParseRxBytes_Calibrate(tmp);
+                m_cPort.Retrytimems = 100;
 
                 return true;
             }

@@ -6,6 +6,7 @@ using SaftyRelay8903.Complier;
 using SaftyRelay8903.UartProtocal;
 using LocalTool.BaseINotify;
 using System.Windows;
+using ShowMessageTool = SaftyRelay8903.Calibration.CCalibrateMessage;
 
 namespace SaftyRelay8903.Calibration
 {

@@ -5,6 +5,7 @@ using System.IO.Ports;
 using System.Linq;
 using System.Threading;
 using System.Windows;
+using Application = SaftyRelay8903.CommUart.CAppResource;
 
 using LocalTool.BaseINotify;
 using LocalTool.Tools;
@@ -145,6 +146,7 @@ namespace SaftyRelay8903.CommUart.CSerialPort
             port = new SaftyRelay8903.CommUart.CSerialPort.CPortModel();
             //保存端口的打开状态
             port.comOpenEvent += new SerialPortEventHandler(OpenComEvent);
+            port.comCloseEvent += new SerialPortEventHandler(CloseComEvent);
             //保存串口的接收数据
             port.comReceiveDataEvent += new SerialPortEventHandler(ComReceiveDataEvent);
             //设置默认通讯参数
@@ -153,6 +155,7 @@ namespace SaftyRelay8903.CommUart.CSerialPort
         ~CPortApp_Uart()
         {
             port.comOpenEvent -= new SerialPortEventHandler(OpenComEvent);
+            port.comCloseEvent -= new SerialPortEventHandler(CloseComEvent);
             //保存串口的接收数据
             port.comReceiveDataEvent -= new SerialPortEventHandler(ComReceiveDataEvent);
             port.Close();

@@ -21,6 +21,9 @@ namespace SaftyRelay8903.CommUart.CSerialPort
         //端口打开时触发的事件
         public event SerialPortEventHandler comOpenEvent;
 
+        //端口关闭时触发的事件
+        public event SerialPortEventHandler comCloseEvent;
+
         #endregion//成员
 
         #region 方法
@@ -146,6 +149,7 @@ namespace SaftyRelay8903.CommUart.CSerialPort
             {
                 return false;
             }
+            comCloseEvent?.Invoke(this, new SerialPortEventArgs());
             return true;
         }
 

@@ -4,6 +4,7 @@ using LocalTool;
 using SaftyRelay8903.UartProtocal;
 using SaftyRelay8903.Complier;
 using System.Windows;
+using Application = SaftyRelay8903.CommUart.CAppResource;
 
 namespace SaftyRelay8903.CommUart.DownloadUpload
 {

@@ -233,6 +233,7 @@ namespace SaftyRelay8903.CommUart.Monitor
             if ("" == m_cPortApp.PortName)
             {
                 strRes = "errCOMNoSelected";
+                return false;
             }
             if (false == m_cPortApp.IsOpend)
             {
