@@ -7,7 +7,7 @@ namespace SafConfig.Tests
 {
     public class SaftyRelay8901ConfigTests
     {
-        private static CCommData_Config_8901 NewConfig()
+        internal static CCommData_Config_8901 NewConfig()
         {
             CCommData_Config_8901 cData = new CCommData_Config_8901();
             cData.m_cBasicInfo.m_Password = 0x1234;

@@ -39,7 +39,7 @@ namespace SafConfig.Tests
         /// <summary>
         /// A relay stand-in on one end of a pseudo-terminal pair and the plug-in's port open on the other
         /// </summary>
-        private sealed class RelayLine : IDisposable
+        internal sealed class RelayLine : IDisposable
         {
             private readonly Process m_Socat;
             private readonly string m_Dir;

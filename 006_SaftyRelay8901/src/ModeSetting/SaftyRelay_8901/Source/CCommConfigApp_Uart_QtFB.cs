@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Windows;
+using Application = SaftyRelay8903.CommUart.CAppResource;
 
 using SaftyRelay8901.Complier;
 using LocalTool;
