@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Windows;
+using Application = SaftyRelay8903.CommUart.CAppResource;
 
 using SaftyRelay8901.Complier;
 using LocalTool;
@@ -13,7 +14,7 @@ namespace SaftyRelay8901.CommUart
         SaftyRelay8901.UartProtocal.CUartCommDoubleMcu cUartCommDoubleMcu;
         private int _percent = 0;
 
-        public void SetCommPort(SaftyRelay8901.CommUart.CSerialPort.CPortApp_Uart cPort)
+        public void SetCommPort(SaftyRelay8903.CommUart.CSerialPort.CPortApp_Uart cPort)
         {
             cUartCommDoubleMcu = new UartProtocal.CUartCommDoubleMcu();
             cUartCommDoubleMcu.SetPort(cPort);
