@@ -86,12 +86,12 @@ namespace Stubs
                         IoWidth = 1, InputsOn = 0x1F, OutputsOn = 0x3F, Analog = true
                     };
                 case "8901":
-                    // 8901's files name no status address yet: its status takes the bytes between the monitor
-                    // data and the CRC-read address, in the 8903/8501 status layout as far as it goes
+                    // 8901's status is read through CCommData_MonitorStatus_8901, which is 8903's status by name:
+                    // the same address and layout
                     return new RelayProfile
                     {
                         Name = product, ModelCode = 1, CrcWriteAddress = 0xCC, CrcReadAddress = 0xFA, FirmwareAddress = 0xCE,
-                        MonitorAddress = 0xD2, MonitorLength = 24, StatusAddress = 0xEA, StatusLength = 16,
+                        MonitorAddress = 0xD2, MonitorLength = 24, StatusAddress = 412, StatusLength = 20,
                         FbAddress = 0x18, FbLength = 10, FbCount = 18, IoWidth = 2, InputsOn = 0x003F, OutputsOn = 0x003E
                     };
                 default:
