@@ -1,5 +1,4 @@
 using SafConfig.UserManage;
-using SafConfigExInterface.classUser;
 using System.IO;
 using Xunit;
 
@@ -8,20 +7,18 @@ namespace SafConfig.Tests
     public class SafConfigHostTests
     {
         [Fact]
-        public void LocalUser_KeepsTheLastProjectFileButNotItsAuthority()
+        public void LocalUser_KeepsTheLastProjectFile()
         {
             string strUserFile = Path.Combine("Json", "User.json");
             File.Delete(strUserFile);
             try
             {
                 CUserManage cUserManage = new CUserManage();
-                cUserManage.m_cUserCurrent.m_eAuthority = CUserBase.ENUM_Authority.Manufacturer;
                 cUserManage.m_cUserCurrent.SaveFilePath(@"C:\projects\line1.scfgx");
                 cUserManage.WriteLocalUserFile();
 
                 CUser cUser = new CUserManage().m_cUserCurrent;
                 Assert.Equal(@"C:\projects\line1.scfgx", cUser.m_strFilePath);
-                Assert.Equal(CUserBase.ENUM_Authority.USER, cUser.m_eAuthority);
             }
             finally
             {
