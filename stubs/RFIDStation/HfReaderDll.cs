@@ -154,13 +154,19 @@ namespace RFIDStation
         }
 
         /// <summary>
-        /// 自动操作：opMode 0 寻卡取 UID，1 读 blockNum 页，2 写 blockNum 页（从 blockAddr 起）；返回 0 表示无标签应答
+        /// 自动操作：opMode 0 寻卡取 UID，1 读 blockNum 页，2 写 blockNum 页（从 blockAddr 起）；返回 0 表示读写器无应答；场内无标签时返回 1，UID 长度为 0
         /// </summary>
         public static int iso14443AImOperation(int hPort, ushort srcAddr, ushort targetAddr, ref ISO14443A_IMPARAM param, iso14443aImDeviceInfo callback, byte[] sendBuffer, byte[] rcvBuffer)
         {
-            if (!Answer(hPort, targetAddr, ref param.result) || m_Tag == null)
+            if (!Answer(hPort, targetAddr, ref param.result))
             {
                 return 0;
+            }
+            if (m_Tag == null)
+            {
+                param.uid.len = 0;
+                param.result.flag = ERR_NO_RESPONSE;
+                return 1;
             }
             int start = (int)param.blockAddr * HfTag.PAGE_SIZE;
             int length = (int)param.blockNum * HfTag.PAGE_SIZE;
