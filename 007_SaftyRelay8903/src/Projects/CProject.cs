@@ -138,16 +138,14 @@ namespace SaftyRelay8903.Projects
         /// <summary>
         /// 按用户权限与工程状态锁定画布和模块库, 设置工具条按钮.
         /// 默认用户 (DEFALT_USER) 只能查看和监控; 其他用户编辑时可编辑、编译, 在线时画布与模块库锁定.
-        /// 本插件没有仿真, 仿真按钮保持禁用; 有模拟量输出的产品向制造商与管理员显示标定按钮
+        /// 本插件没有仿真, 仿真按钮保持禁用; 有模拟量输出的产品显示标定按钮
         /// </summary>
         public void MaskControl(Enum_ModeStatus status)
         {
             CUserBase.ENUM_Authority eAuthority = m_cUser.m_eAuthority;
             m_cProjectStatus.bIsEnabled_Simulate = false;
             m_cProjectStatus.bIsEnabled_Monitor = true;
-            bool bCalibrate = m_cProduct.m_ListStrExecutors.Contains(nameof(CMod_ExecutorAnalogCurrent))
-                && (eAuthority == CUserBase.ENUM_Authority.Manufacturer || eAuthority == CUserBase.ENUM_Authority.Administration
-                    || eAuthority == CUserBase.ENUM_Authority.Admin || eAuthority == CUserBase.ENUM_Authority.SuperAdmin);
+            bool bCalibrate = m_cProduct.m_ListStrExecutors.Contains(nameof(CMod_ExecutorAnalogCurrent));
             m_cProjectStatus.bIsVisible_Calibrate = bCalibrate ? Visibility.Visible : Visibility.Collapsed;
             if (eAuthority == CUserBase.ENUM_Authority.DEFALT_USER || status == Enum_ModeStatus.eMonitor)
             {
