@@ -70,6 +70,7 @@ namespace SaftyRelay8901.WorkviewOperation
         public CCanvasEngine(CModCollection cModuleCollection)
         {
             m_cModuleCollection = cModuleCollection;
+            cModuleCollection.OnModuleContentChanged += (sender, e) => CanvasOperated();
             m_cUndoRedoStack = new CUndoRedoStack();
             m_cUndoRedoStack.EventAfter_UndoRedo += CanvasOperated;
         }
