@@ -102,6 +102,15 @@ namespace SafConfig.Tests
             Assert.Equal("1.0.0", ReadConfig().version);
         }
 
+        [Fact]
+        public void DownloadFile_WritesABodySentWithoutALength()
+        {
+            using LoopbackServer server = new LoopbackServer(body => "exe 1.3");
+            string path = Path.Combine(m_Dir, "chunked.exe");
+            Assert.Equal(1, new HttpTool(server.Url).DownloadFile(server.Url + "f", path, new BackgroundWorker(), new UpdateProgress()));
+            Assert.Equal("exe 1.3", File.ReadAllText(path));
+        }
+
         private void WriteConfig(string version)
         {
             CConfigData config = new CConfigData

@@ -85,9 +85,13 @@ namespace AutoUpdate.Tools
 
                 int osize;
                 long tsize = 0, allsize = httpWebResponse.ContentLength;
-                while (tsize < allsize)
+                while (allsize < 0 || tsize < allsize)
                 {
                     osize = st.Read(by, 0, packSize);
+                    if (osize <= 0)
+                    {
+                        break;
+                    }
                     this.IsCanWrite = false;
                     this.LenList.Add(osize);
                     this.IsCanWrite = true;
@@ -103,6 +107,10 @@ namespace AutoUpdate.Tools
                 st.Close();
                 so.Close();
                 httpWebResponse.Close();
+                if (allsize >= 0 && tsize < allsize)
+                {
+                    throw new IOException("Download ended early: " + url);
+                }
 
                 state.FileDownedCount++;
                 if (backgroundWorker.CancellationPending)
