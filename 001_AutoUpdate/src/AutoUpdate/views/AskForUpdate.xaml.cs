@@ -33,19 +33,32 @@ namespace AutoUpdate.Views
         /// <param name="e"></param>
         private void Rb_Click(object sender, RoutedEventArgs e)
         {
-            int value = Convert.ToInt32((sender as RadioButton).Tag.ToString().Replace(".", ""));
+            string value = (sender as RadioButton).Tag.ToString();
             if (UpdateFlow.selectionlistVer.Count > 0)
             {
                 UpdateFlow.selectionlistVer.Clear();
             }
             foreach (CFileDatabase.CSoftwareVersion ver in UpdateFlow.listVer)
             {
-                int currentVer = Convert.ToInt32(ver.ver.Replace(".", ""));
-                if (currentVer <= value)
+                string currentVer = ver.ver;
+                if (CompareVersion(currentVer, value) <= 0)
                 {
                     UpdateFlow.selectionlistVer.Add(ver);
                 }
             }
+        }
+
+        private static int CompareVersion(string a, string b)
+        {
+            string[] pa = a.Split('.');
+            string[] pb = b.Split('.');
+            for (int i = 0; i < Math.Max(pa.Length, pb.Length); i++)
+            {
+                int x = i < pa.Length ? Convert.ToInt32(pa[i]) : 0;
+                int y = i < pb.Length ? Convert.ToInt32(pb[i]) : 0;
+                if (x != y) return x.CompareTo(y);
+            }
+            return 0;
         }
         /// <summary>
         /// 忽略本次更新
