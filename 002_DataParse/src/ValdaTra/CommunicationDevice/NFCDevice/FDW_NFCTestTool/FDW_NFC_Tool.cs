@@ -378,10 +378,14 @@ namespace CommunicationDevice.NFC
                     if (plannedQuantity <= 0)
                     {
                         ErrContent = (string)Application.Current.TryFindResource("plannedQuantityLowerOREqualZero");
+                        isBatch = false;
+                        OnPropertyChanged("ISBatch");
                         return;
                     }
                     if (!OpenRadioFrequency())
                     {
+                        isBatch = false;
+                        OnPropertyChanged("ISBatch");
                         return;
                     }
                     PollingWriteTask();
@@ -524,6 +528,10 @@ namespace CommunicationDevice.NFC
                         {
                             DeviceList.Add(deviceInfo);
                             i++;
+                        }
+                        else
+                        {
+                            hfReaderDll.hfReaderClosePort(netHandle);
                         }
                         DeviceInUsing = null;
 
@@ -1235,14 +1243,6 @@ namespace CommunicationDevice.NFC
             }
             if (WriteCount == splitList.Count)
             {
-                if (ISBatch)
-                {
-                    BatchCardList[ActualQuantity] = CardNO;
-                    ActualQuantity++;
-                    //保证显示到100%
-                    DataHandleProgress = 1.0f;
-                    playTool.Play_Beep(3200, 100);
-                }
                 write = true;
             }
             else
@@ -1266,6 +1266,14 @@ namespace CommunicationDevice.NFC
                 }
             }
             Checking = false;
+            if (ISBatch)
+            {
+                BatchCardList[ActualQuantity] = CardNO;
+                ActualQuantity++;
+                //保证显示到100%
+                DataHandleProgress = 1.0f;
+                playTool.Play_Beep(3200, 100);
+            }
             return write;
 
         }
@@ -1319,7 +1327,7 @@ namespace CommunicationDevice.NFC
             ActualQuantity = 0;
             if (WriteTask == null || !WriteTask.IsAlive)
             {
-                WriteTask = new Thread(async () =>   //通过线程实现后台写入无需轮询等待写入实现自动删减读取
+                WriteTask = new Thread(() =>   //通过线程实现后台写入无需轮询等待写入实现自动删减读取
                   {
                       try
                       {
@@ -1331,10 +1339,14 @@ namespace CommunicationDevice.NFC
 
                               OnEventNotification(s, arg);
 
-                              await Task.Delay(PollingFrequency);
+                              Thread.Sleep(PollingFrequency);
                           }
                       }
                       catch (ThreadInterruptedException)
+                      {
+
+                      }
+                      catch (Exception)
                       {
 
                       }
@@ -1374,6 +1386,7 @@ namespace CommunicationDevice.NFC
         {
             byte[] result = new byte[200];
             ushort[] arrayUInt16 = new ushort[2] { 0, 1 };
+            bool radioWasOn = RadioFrequencySwitch;
             OpenRadioFrequency();
 
             if (Decryption())
@@ -1406,7 +1419,10 @@ namespace CommunicationDevice.NFC
                     ErrContent = (string)Application.Current.TryFindResource("ProductsModelErr");
                 }
             }
-            CloseRadioFrequency();
+            if (!radioWasOn)
+            {
+                CloseRadioFrequency();
+            }
 
             this.Top200Byte = result;
             return result;
