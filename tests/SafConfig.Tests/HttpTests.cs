@@ -39,6 +39,7 @@ namespace SafConfig.Tests
             File.WriteAllText(Path.Combine(dir, "a.json"), "{\"n\":1}");
             File.WriteAllText(Path.Combine(dir, "sub", "b.json"), "{\"n\":2}");
             File.WriteAllText(Path.Combine(dir, "keep.txt"), "text");
+            File.WriteAllText(Path.Combine(dir, "keep.js"), "var js;");
             using LoopbackServer server = new LoopbackServer(body => "ok");
             HTTP.JsonUpload.JsonUpload.UploadUrl = server.Url;
 
@@ -50,6 +51,8 @@ namespace SafConfig.Tests
             Assert.False(File.Exists(Path.Combine(dir, "a.json")));
             Assert.False(File.Exists(Path.Combine(dir, "sub", "b.json")));
             Assert.True(File.Exists(Path.Combine(dir, "keep.txt")));
+            Assert.True(File.Exists(Path.Combine(dir, "keep.js")));
+            Assert.DoesNotContain("var js;", server.Bodies);
             Assert.Contains("{\"n\":1}", server.Bodies);
             Assert.Contains("{\"n\":2}", server.Bodies);
         }

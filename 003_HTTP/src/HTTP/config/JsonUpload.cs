@@ -45,8 +45,15 @@ namespace HTTP.JsonUpload
         {
             for (int i = 0; i < DeleteFileList.Count; i++)
             {
-                FileSystem localFileSystem = new FileSystem();
-                File.Delete(DeleteFileList[i].FullName);
+                try
+                {
+                    FileSystem localFileSystem = new FileSystem();
+                    File.Delete(DeleteFileList[i].FullName);
+                }
+                catch (Exception ex)
+                {
+                    System.Diagnostics.Trace.WriteLine(ex.Message);
+                }
             }
 
             UploadTimer.Start();
@@ -106,7 +113,7 @@ namespace HTTP.JsonUpload
                 {
                     foreach (FileInfo file in filesofSubDir)
                     {
-                        if (file.Extension.Length > 0 && extName.ToLower().IndexOf(file.Extension.ToLower()) >= 0)
+                        if (file.Extension.Length > 0 && string.Equals(file.Extension, extName, StringComparison.OrdinalIgnoreCase))
                         { _FileList.Add(file); }
                     }
                     foreach (String subDir in filesofSubDirs)
