@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Windows;
 using System.Windows.Media;
 using LocalTool.BaseINotify;
@@ -53,7 +54,7 @@ namespace SaftyRelay8901.Database
             }
             if (deltaX * direction > 0)
             {
-                path_str = "M " + origX.ToString() + " " + origY.ToString() + " C " + (origX + direction * (Node_width * multiple)).ToString() + " " + (origY + signY * Node_height).ToString() + " " + (destX - direction * multiple * Node_width).ToString() + " " + (destY - signY * Node_height).ToString() + " " + destX.ToString() + " " + destY.ToString();
+                path_str = "M " + origX.ToString(CultureInfo.InvariantCulture) + " " + origY.ToString(CultureInfo.InvariantCulture) + " C " + (origX + direction * (Node_width * multiple)).ToString(CultureInfo.InvariantCulture) + " " + (origY + signY * Node_height).ToString(CultureInfo.InvariantCulture) + " " + (destX - direction * multiple * Node_width).ToString(CultureInfo.InvariantCulture) + " " + (destY - signY * Node_height).ToString(CultureInfo.InvariantCulture) + " " + destX.ToString(CultureInfo.InvariantCulture) + " " + destY.ToString(CultureInfo.InvariantCulture);
                 DataGeometry = Geometry.Parse(path_str);
             }
             else
@@ -86,10 +87,10 @@ namespace SaftyRelay8901.Database
                     }
                     points[2, 0] = midX1;
                 }
-                path_str = "M " + origX.ToString() + " " + origY.ToString() + " C " + points[0, 0].ToString() + " " + points[0, 1].ToString() + " " + points[1, 0].ToString() + " " + points[1, 1].ToString() + " " + midX1.ToString() + " " + midY1.ToString()
-                    + " S " + points[2, 0].ToString() + " " + points[2, 1].ToString() + " " + middleX.ToString() + " " + middleY.ToString()
-                    + " S " + points[3, 0].ToString() + " " + points[3, 1].ToString() + " " + midX2.ToString() + " " + midY2.ToString()
-                    + " S " + points[4, 0].ToString() + " " + points[4, 1].ToString() + " " + destX.ToString() + " " + destY.ToString();
+                path_str = "M " + origX.ToString(CultureInfo.InvariantCulture) + " " + origY.ToString(CultureInfo.InvariantCulture) + " C " + points[0, 0].ToString(CultureInfo.InvariantCulture) + " " + points[0, 1].ToString(CultureInfo.InvariantCulture) + " " + points[1, 0].ToString(CultureInfo.InvariantCulture) + " " + points[1, 1].ToString(CultureInfo.InvariantCulture) + " " + midX1.ToString(CultureInfo.InvariantCulture) + " " + midY1.ToString(CultureInfo.InvariantCulture)
+                    + " S " + points[2, 0].ToString(CultureInfo.InvariantCulture) + " " + points[2, 1].ToString(CultureInfo.InvariantCulture) + " " + middleX.ToString(CultureInfo.InvariantCulture) + " " + middleY.ToString(CultureInfo.InvariantCulture)
+                    + " S " + points[3, 0].ToString(CultureInfo.InvariantCulture) + " " + points[3, 1].ToString(CultureInfo.InvariantCulture) + " " + midX2.ToString(CultureInfo.InvariantCulture) + " " + midY2.ToString(CultureInfo.InvariantCulture)
+                    + " S " + points[4, 0].ToString(CultureInfo.InvariantCulture) + " " + points[4, 1].ToString(CultureInfo.InvariantCulture) + " " + destX.ToString(CultureInfo.InvariantCulture) + " " + destY.ToString(CultureInfo.InvariantCulture);
                 DataGeometry = Geometry.Parse(path_str);
             }
         }
