@@ -34,6 +34,7 @@ namespace SaftyRelay8901.CommUart
         private ICommData_Config m_cData_Config;
         private Func_AfterError m_FuncAfterError;
         private volatile bool m_bRunning;
+        private volatile int m_nRun;
 
         public CMonitor(CPortApp_Uart cPortApp, ICommData_MonitorOperate cData_MonitorOperate, ICommData_MonitorStatus cData_MonitorStatus)
         {
@@ -63,10 +64,12 @@ namespace SaftyRelay8901.CommUart
                 return;
             }
             m_bRunning = true;
+            m_nRun++;
+            int nRun = m_nRun;
             SetModulesMonitor(true);
             SynchronizationContext context = SynchronizationContext.Current;
             string strMismatch = Application.Current.TryFindResource("errWrongData") as string;
-            Thread thread = new Thread(() => ReadLoop(context, strMismatch)) { IsBackground = true };
+            Thread thread = new Thread(() => ReadLoop(context, strMismatch, nRun)) { IsBackground = true };
             thread.Start();
         }
 
@@ -80,7 +83,7 @@ namespace SaftyRelay8901.CommUart
             SetModulesMonitor(false);
         }
 
-        private void ReadLoop(SynchronizationContext context, string strMismatch)
+        private void ReadLoop(SynchronizationContext context, string strMismatch, int nRun)
         {
             try
             {
@@ -92,7 +95,7 @@ namespace SaftyRelay8901.CommUart
                 {
                     throw new Exception(strMismatch);
                 }
-                while (m_bRunning)
+                while (m_bRunning && nRun == m_nRun)
                 {
                     byte[] operate = null;
                     byte[] status1 = null;
@@ -100,13 +103,13 @@ namespace SaftyRelay8901.CommUart
                     cUart.ReadData_MCU1(m_cData_MonitorOperate.GetDataAddress(), m_cData_MonitorOperate.GetDataLength(), ref operate);
                     cUart.ReadData_MCU1(m_cData_MonitorStatus.GetDataAddress(), m_cData_MonitorStatus.GetDataLength(), ref status1);
                     cUart.ReadData_MCU2(m_cData_MonitorStatus.GetDataAddress(), m_cData_MonitorStatus.GetDataLength(), ref status2);
-                    CDownloadUpload.Callback(context, () => Show(operate, status1, status2));
+                    CDownloadUpload.Callback(context, () => { if (nRun == m_nRun) Show(operate, status1, status2); });
                     Thread.Sleep(m_CycleMs);
                 }
             }
             catch (Exception e)
             {
-                CDownloadUpload.Callback(context, () => Abort(e));
+                CDownloadUpload.Callback(context, () => { if (nRun == m_nRun) Abort(e); });
             }
         }
 
