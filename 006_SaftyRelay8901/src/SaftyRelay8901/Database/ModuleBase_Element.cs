@@ -244,6 +244,7 @@ namespace SaftyRelay8901.Database
             public CSubOutPin(CModuleBase parent, int index)
             {
                 m_Parent = parent;
+                m_index = index;
             }
 
             public int AddOutput(CSubInPin cSubInPinTgt)
