@@ -362,8 +362,11 @@ namespace SaftyRelay8901.WorkviewOperation
                                 }
                                 else
                                 {
-                                    fB.IsSelected = false;
-                                    fB = null;
+                                    if (fB != null)
+                                    {
+                                        fB.IsSelected = false;
+                                        fB = null;
+                                    }
                                     VisualRectControl(pt);
                                 }
 
@@ -793,8 +796,8 @@ namespace SaftyRelay8901.WorkviewOperation
                                     }
                                     break;
                             }
+                            leaveWindowLastState = StateMachine.idle;
                         }
-                        leaveWindowLastState = StateMachine.idle;
                     }
                     break;
                 case StateMachine.CreateNewMudule:
