@@ -270,6 +270,61 @@ namespace SafConfig.Tests
         }
 
         /// <summary>
+        /// A byte left on the line (a late answer to an earlier request) does not stand for the next reply: the
+        /// port waits for the relay's own answer, which here comes after 250 ms
+        /// </summary>
+        [Fact]
+        public void UnicastMessage_AfterAStrayByte_WaitsForTheReply()
+        {
+            string dir = Directory.CreateTempSubdirectory("relay").FullName;
+            string host = Path.Combine(dir, "host");
+            string dev = Path.Combine(dir, "dev");
+            Process socat = Process.Start(new ProcessStartInfo("socat",
+                "pty,raw,echo=0,link=" + host + " pty,raw,echo=0,link=" + dev) { UseShellExecute = false });
+            for (int i = 0; i < 100 && !(File.Exists(host) && File.Exists(dev)); i++)
+            {
+                Thread.Sleep(50);
+            }
+            System.IO.Ports.SerialPort devPort = new System.IO.Ports.SerialPort(dev, 38400);
+            devPort.Open();
+            CPortApp_Uart port = new CPortApp_Uart { PortName = host };
+            try
+            {
+                Assert.True(port.OpenPort());
+                RelayStandIn cRelay = new RelayStandIn(RelayProfile.For("8903"), 0);
+                CProtocalProcess cProtocal = new CProtocalProcess();
+                cProtocal.SetParam(1, 0, 12);
+                byte[] request = cProtocal.GenerateTxBytes_Read();
+                byte[] reply = cRelay.Answer(request);
+                devPort.Write(new byte[] { 0xE0 }, 0, 1);
+                Thread.Sleep(300);
+                Thread device = new Thread(() =>
+                {
+                    byte[] buffer = new byte[request.Length];
+                    for (int n = 0; n < buffer.Length;)
+                    {
+                        n += devPort.Read(buffer, n, buffer.Length - n);
+                    }
+                    Thread.Sleep(250);
+                    devPort.Write(reply, 0, reply.Length);
+                });
+                device.Start();
+                byte[] received = null;
+                port.UnicastMessage(request, ref received);
+                device.Join();
+                Assert.Equal(reply, received);
+            }
+            finally
+            {
+                port.ClosePort();
+                devPort.Close();
+                socat.Kill();
+                socat.WaitForExit();
+                Directory.Delete(dir, true);
+            }
+        }
+
+        /// <summary>
         /// A read reply is taken only when its CRC, index and length match the request
         /// </summary>
         [Fact]

@@ -101,6 +101,7 @@ namespace SaftyRelay8903.CommUart.CSerialPort
                     for (int j = 0; j < Retry; j++)  //总共重试3次
                     {
                         m_listBytesRecv.Clear();
+                        IsRxBack = false;
                         port.Send(bytesSend);      //往c#的串口里写入数据
                         Thread.Sleep(100);
                         if (IsRxBack)  //第一次就已经投票返回
