@@ -336,11 +336,15 @@ namespace SaftyRelay8903.View
             if (Canvas.GetLeft(m_ThumbNail.m_ZoomThumb) + e.HorizontalChange >= 0 && Canvas.GetLeft(m_ThumbNail.m_ZoomThumb) + e.HorizontalChange + m_ThumbNail.m_ZoomThumb.ActualWidth <= m_ThumbNail.m_ZoomCanvas.ActualWidth)
             {
                 Canvas.SetLeft(SecondBase, Canvas.GetLeft(SecondBase) - (e.HorizontalChange / (_scale)));
+                View_originOffsetX = View_originOffsetX - (e.HorizontalChange / (_scale));
+                lastCenterPoint.X = lastCenterPoint.X + (e.HorizontalChange / (_scale));
                 Canvas.SetLeft(m_ThumbNail.m_ZoomThumb, Canvas.GetLeft(m_ThumbNail.m_ZoomThumb) + e.HorizontalChange);
             }
             if (Canvas.GetTop(m_ThumbNail.m_ZoomThumb) + e.VerticalChange >= 0 && Canvas.GetTop(m_ThumbNail.m_ZoomThumb) + e.VerticalChange + m_ThumbNail.m_ZoomThumb.ActualHeight <= m_ThumbNail.m_ZoomCanvas.ActualHeight)
             {
                 Canvas.SetTop(SecondBase, Canvas.GetTop(SecondBase) - (e.VerticalChange / (_scale)));
+                View_originOffsetY = View_originOffsetY - (e.VerticalChange / (_scale));
+                lastCenterPoint.Y = lastCenterPoint.Y + (e.VerticalChange / (_scale));
                 Canvas.SetTop(m_ThumbNail.m_ZoomThumb, Canvas.GetTop(m_ThumbNail.m_ZoomThumb) + e.VerticalChange);
             }
         }
