@@ -37,6 +37,7 @@ namespace SaftyRelay8903.CommUart
         private ICommData_Config m_cData_Config;
         private Func_AfterError m_FuncAfterError;
         private volatile bool m_bRunning = false;
+        private volatile Thread m_cThread = null;
 
         public CMonitor(CProductBase cProduct, CPortApp_Uart cPortApp, ICommData_MonitorOperate cData_MonitorOperate, ICommData_MonitorStatus cData_MonitorStatus)
         {
@@ -80,6 +81,7 @@ namespace SaftyRelay8903.CommUart
             string strConfigMismatch = Application.Current.TryFindResource("errWrongData") as string;
             Thread thread = new Thread(() => MonitorLoop(context, strConfigMismatch));
             thread.IsBackground = true;
+            m_cThread = thread;
             thread.Start();
         }
 
@@ -110,7 +112,7 @@ namespace SaftyRelay8903.CommUart
                     throw new Exception(strConfigMismatch);
                 }
 
-                while (m_bRunning)
+                while (m_bRunning && m_cThread == Thread.CurrentThread)
                 {
                     byte[] operate = null;
                     byte[] operateMCU2 = null;
@@ -120,7 +122,7 @@ namespace SaftyRelay8903.CommUart
                     cUartCommDoubleMcu.ReadData_MCU2(m_cData_MonitorOperate.GetDataAddress(), m_cData_MonitorOperate.GetDataLength(), ref operateMCU2);
                     cUartCommDoubleMcu.ReadData_MCU1(m_cData_MonitorStatus.GetDataAddress(), m_cData_MonitorStatus.GetDataLength(), ref statusMCU1);
                     cUartCommDoubleMcu.ReadData_MCU2(m_cData_MonitorStatus.GetDataAddress(), m_cData_MonitorStatus.GetDataLength(), ref statusMCU2);
-                    if (!m_bRunning)
+                    if (!m_bRunning || m_cThread != Thread.CurrentThread)
                     {
                         return;
                     }
@@ -130,7 +132,7 @@ namespace SaftyRelay8903.CommUart
             }
             catch (Exception e)
             {
-                if (!m_bRunning)
+                if (!m_bRunning || m_cThread != Thread.CurrentThread)
                 {
                     return;
                 }
