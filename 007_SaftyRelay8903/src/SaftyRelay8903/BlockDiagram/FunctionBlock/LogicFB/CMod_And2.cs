@@ -341,6 +341,7 @@ namespace SaftyRelay8903.Database
             timeCountStart = 0;
             this.fsm1 = FSM_Button.eStandingBy;
             this.fsm2 = FSM_Button.eStandingBy;
+            this.fsm = FSM_Doublehand.eIdle;
         }
 
         override public void UIInit()
