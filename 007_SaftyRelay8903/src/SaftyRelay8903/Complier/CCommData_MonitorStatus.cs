@@ -475,7 +475,7 @@ namespace SaftyRelay8903.Complier
                     }
                 }
                 m_strFaultMCU2 = str;
-                if (V_PWR_In_1 == 0 && V_PWR_In_2 == 0)
+                if (powerIn_MCU1 == 0 && powerIn_MCU2 == 0)
                 {
                     m_isConnected = false;
                 }
