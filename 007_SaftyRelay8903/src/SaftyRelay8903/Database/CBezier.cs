@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Windows;
 using System.Windows.Media;
@@ -92,10 +93,10 @@ namespace SaftyRelay8903.Database
             if (c1 * direction > 0)
             {
                 //正数是水平方向
-                pathMG = "M " + origX + " " + origY + " " +
-                    "C " + (distorX = origX + direction * (Node_width * curveScale)) + " " + (offsetRadio * Node_height + origY) + " " +
-                    (distorX = destX - direction * curveScale * Node_width) + " " + (-offsetRadio * Node_height + destY) + " " +
-                    destX + " " + destY;
+                pathMG = "M " + origX.ToString(CultureInfo.InvariantCulture) + " " + origY.ToString(CultureInfo.InvariantCulture) + " " +
+                    "C " + (distorX = origX + direction * (Node_width * curveScale)).ToString(CultureInfo.InvariantCulture) + " " + (offsetRadio * Node_height + origY).ToString(CultureInfo.InvariantCulture) + " " +
+                    (distorX = destX - direction * curveScale * Node_width).ToString(CultureInfo.InvariantCulture) + " " + (-offsetRadio * Node_height + destY).ToString(CultureInfo.InvariantCulture) + " " +
+                    destX.ToString(CultureInfo.InvariantCulture) + " " + destY.ToString(CultureInfo.InvariantCulture);
                 DataGeometry = Geometry.Parse(pathMG); return;
             }
 
@@ -147,11 +148,11 @@ namespace SaftyRelay8903.Database
                 pathXYValues[2, 0] = secondDestOrig;
             }
 
-            pathMG = "M " + origX + " " + origY + " " +
-        "C " + pathXYValues[0, 0] + " " + pathXYValues[0, 1] + " " + pathXYValues[1, 0] + " " + pathXYValues[1, 1] + " " + secondDestOrig + " " + fourDestOrig + " " +
-        "S " + pathXYValues[2, 0] + " " + pathXYValues[2, 1] + " " + x + " " + y + " " +
-        "S " + pathXYValues[3, 0] + " " + pathXYValues[3, 1] + " " + thridDestOrig + " " + fiveDestOrig + " " +
-        "S " + pathXYValues[4, 0] + " " + pathXYValues[4, 1] + " " + destX + " " + destY;
+            pathMG = "M " + origX.ToString(CultureInfo.InvariantCulture) + " " + origY.ToString(CultureInfo.InvariantCulture) + " " +
+        "C " + pathXYValues[0, 0].ToString(CultureInfo.InvariantCulture) + " " + pathXYValues[0, 1].ToString(CultureInfo.InvariantCulture) + " " + pathXYValues[1, 0].ToString(CultureInfo.InvariantCulture) + " " + pathXYValues[1, 1].ToString(CultureInfo.InvariantCulture) + " " + secondDestOrig.ToString(CultureInfo.InvariantCulture) + " " + fourDestOrig.ToString(CultureInfo.InvariantCulture) + " " +
+        "S " + pathXYValues[2, 0].ToString(CultureInfo.InvariantCulture) + " " + pathXYValues[2, 1].ToString(CultureInfo.InvariantCulture) + " " + x.ToString(CultureInfo.InvariantCulture) + " " + y.ToString(CultureInfo.InvariantCulture) + " " +
+        "S " + pathXYValues[3, 0].ToString(CultureInfo.InvariantCulture) + " " + pathXYValues[3, 1].ToString(CultureInfo.InvariantCulture) + " " + thridDestOrig.ToString(CultureInfo.InvariantCulture) + " " + fiveDestOrig.ToString(CultureInfo.InvariantCulture) + " " +
+        "S " + pathXYValues[4, 0].ToString(CultureInfo.InvariantCulture) + " " + pathXYValues[4, 1].ToString(CultureInfo.InvariantCulture) + " " + destX.ToString(CultureInfo.InvariantCulture) + " " + destY.ToString(CultureInfo.InvariantCulture);
             #endregion
             DataGeometry = Geometry.Parse(pathMG);
         }
