@@ -22,6 +22,18 @@ namespace SaftyRelay8903.View.ModuleView
             m_cCanvasEngine = cCanvasEngine;
             m_ModuleViewVM = new ModuleViewVM(cCanvasEngine);
             Init();
+            Loaded += (s, e) =>
+            {
+                CZDragDrop.DragSource.m_Draggable.Event_OnDragStart -= M_Draggable_Event_OnDragStart;
+                CZDragDrop.DragSource.m_Draggable.Event_OnDragEnd -= DropTarget_Event_OnDragEnd;
+                CZDragDrop.DragSource.m_Draggable.Event_OnDragStart += M_Draggable_Event_OnDragStart;
+                CZDragDrop.DragSource.m_Draggable.Event_OnDragEnd += DropTarget_Event_OnDragEnd;
+            };
+            Unloaded += (s, e) =>
+            {
+                CZDragDrop.DragSource.m_Draggable.Event_OnDragStart -= M_Draggable_Event_OnDragStart;
+                CZDragDrop.DragSource.m_Draggable.Event_OnDragEnd -= DropTarget_Event_OnDragEnd;
+            };
             strModelName.Text = cProductBase.m_strModelName;
         }
         public void Init()
@@ -44,6 +56,8 @@ namespace SaftyRelay8903.View.ModuleView
                     });
 
                     CZDragDrop.DragSource.SetDragSourceWithChannel(uIElement.Item, cModuleBase_InputPort);
+                    CZDragDrop.DragSource.m_Draggable.Event_OnDragStart -= M_Draggable_Event_OnDragStart;
+                    CZDragDrop.DragSource.m_Draggable.Event_OnDragEnd -= DropTarget_Event_OnDragEnd;
                     CZDragDrop.DragSource.m_Draggable.Event_OnDragStart += M_Draggable_Event_OnDragStart;
                     CZDragDrop.DragSource.m_Draggable.Event_OnDragEnd += DropTarget_Event_OnDragEnd;
 
@@ -67,6 +81,8 @@ namespace SaftyRelay8903.View.ModuleView
                     });
 
                     CZDragDrop.DragSource.SetDragSourceWithChannel(uIElement.Item, cModuleBase_OutputPort);
+                    CZDragDrop.DragSource.m_Draggable.Event_OnDragStart -= M_Draggable_Event_OnDragStart;
+                    CZDragDrop.DragSource.m_Draggable.Event_OnDragEnd -= DropTarget_Event_OnDragEnd;
                     CZDragDrop.DragSource.m_Draggable.Event_OnDragStart += M_Draggable_Event_OnDragStart;
                     CZDragDrop.DragSource.m_Draggable.Event_OnDragEnd += DropTarget_Event_OnDragEnd;
 
