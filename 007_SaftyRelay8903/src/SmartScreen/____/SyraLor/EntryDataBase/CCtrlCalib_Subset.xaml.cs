@@ -141,8 +141,8 @@ namespace SyraLor.EntryDataBase
                 To = (Color)ColorConverter.ConvertFromString("#FFFFFF"),
                 Duration = new Duration(TimeSpan.FromSeconds(1)),
             };
-            Storyboard.SetTargetName(HeadAnim_Clochwise_Start, btnAction.Name);
-            Storyboard.SetTargetProperty(HeadAnim_Clochwise_Start, new PropertyPath(SolidColorBrush.ColorProperty));
+            Storyboard.SetTarget(HeadAnim_Clochwise_Start, btnAction);
+            Storyboard.SetTargetProperty(HeadAnim_Clochwise_Start, new PropertyPath("(0).(1)", Control.BackgroundProperty, SolidColorBrush.ColorProperty));
             Storyboard HeadAnim_Clochwise = new Storyboard();
             HeadAnim_Clochwise.Children.Add(HeadAnim_Clochwise_Start);
 
@@ -152,8 +152,8 @@ namespace SyraLor.EntryDataBase
                 To = (Color)ColorConverter.ConvertFromString(strHeadColor),
                 Duration = new Duration(TimeSpan.FromSeconds(1)),
             };
-            Storyboard.SetTargetName(HeadAnim_Anticlochwise_Start, btnAction.Name);
-            Storyboard.SetTargetProperty(HeadAnim_Anticlochwise_Start, new PropertyPath(SolidColorBrush.ColorProperty));
+            Storyboard.SetTarget(HeadAnim_Anticlochwise_Start, btnAction);
+            Storyboard.SetTargetProperty(HeadAnim_Anticlochwise_Start, new PropertyPath("(0).(1)", Control.BackgroundProperty, SolidColorBrush.ColorProperty));
             Storyboard HeadAnim_Anticlochwise = new Storyboard();
             HeadAnim_Anticlochwise.Children.Add(HeadAnim_Anticlochwise_Start);
 
