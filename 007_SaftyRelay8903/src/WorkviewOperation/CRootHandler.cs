@@ -431,7 +431,8 @@ namespace SaftyRelay8903.WorkviewOperation
                             }
                             else
                             {
-                                fB.IsSelected = false;
+                                if (fB != null)
+                                    fB.IsSelected = false;
                                 fB = null;
                                 VisualRectControl(mousePosition);
                             }
@@ -792,8 +793,8 @@ namespace SaftyRelay8903.WorkviewOperation
                                     break;
 
                             }
+                            leaveWindowLastState = StateMachine.idle;
                         }
-                        leaveWindowLastState = StateMachine.idle;
                     }
                     break;
 
