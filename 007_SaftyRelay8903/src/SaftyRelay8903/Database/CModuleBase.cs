@@ -1346,6 +1346,7 @@ namespace SaftyRelay8903.Database
             public CSubOutPin(CModuleBase parent, int index)
             {
                 this.m_Parent = parent;
+                this.m_index = index;
             }
             /// <summary>
             /// 给输出引脚List列表添加一个输入引脚
