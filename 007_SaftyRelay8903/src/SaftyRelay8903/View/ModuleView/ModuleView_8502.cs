@@ -19,6 +19,18 @@ namespace SaftyRelay8903.View.ModuleView
             m_cCanvasEngine = cCanvasEngine;
             m_ModuleViewVM = new ModuleViewVM(cCanvasEngine);
             Init();
+            Loaded += (s, e) =>
+            {
+                DragSource.m_Draggable.Event_OnDragStart -= this.M_Draggable_Event_OnDragStart;
+                DragSource.m_Draggable.Event_OnDragEnd -= this.DropTarget_Event_OnDragEnd;
+                DragSource.m_Draggable.Event_OnDragStart += this.M_Draggable_Event_OnDragStart;
+                DragSource.m_Draggable.Event_OnDragEnd += this.DropTarget_Event_OnDragEnd;
+            };
+            Unloaded += (s, e) =>
+            {
+                DragSource.m_Draggable.Event_OnDragStart -= this.M_Draggable_Event_OnDragStart;
+                DragSource.m_Draggable.Event_OnDragEnd -= this.DropTarget_Event_OnDragEnd;
+            };
             strModelName.Text = cProductBase.m_strModelName;
         }
         public void Init()
@@ -40,6 +52,8 @@ namespace SaftyRelay8903.View.ModuleView
                         Source = cModuleBase_InputPort.m_cPortInformation
                     });
                     DragSource.SetDragSourceWithChannel(channelTemplate.Item, cModuleBase_InputPort);
+                    DragSource.m_Draggable.Event_OnDragStart -= this.M_Draggable_Event_OnDragStart;
+                    DragSource.m_Draggable.Event_OnDragEnd -= this.DropTarget_Event_OnDragEnd;
                     DragSource.m_Draggable.Event_OnDragStart += this.M_Draggable_Event_OnDragStart;
                     DragSource.m_Draggable.Event_OnDragEnd += this.DropTarget_Event_OnDragEnd;
                     DropTarget.SetOnDrop(channelTemplate.Item, this.m_ModuleViewVM.OnDropChannel);
@@ -62,6 +76,8 @@ namespace SaftyRelay8903.View.ModuleView
                         Source = cModuleBase_OutputPort.m_cPortInformation
                     });
                     DragSource.SetDragSourceWithChannel(channelTemplate2.Item, cModuleBase_OutputPort);
+                    DragSource.m_Draggable.Event_OnDragStart -= this.M_Draggable_Event_OnDragStart;
+                    DragSource.m_Draggable.Event_OnDragEnd -= this.DropTarget_Event_OnDragEnd;
                     DragSource.m_Draggable.Event_OnDragStart += this.M_Draggable_Event_OnDragStart;
                     DragSource.m_Draggable.Event_OnDragEnd += this.DropTarget_Event_OnDragEnd;
                     DropTarget.SetOnDrop(channelTemplate2.Item, this.m_ModuleViewVM.OnDropChannel);

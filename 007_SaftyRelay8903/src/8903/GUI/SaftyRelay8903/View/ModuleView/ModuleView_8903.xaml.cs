@@ -19,6 +19,18 @@ namespace SaftyRelay8903.View.ModuleView
 			this.m_cCanvasEngine = cCanvasEngine;
 			this.m_ModuleViewVM = new ModuleViewVM(cCanvasEngine);
 			this.Init();
+			this.Loaded += (s, e) =>
+			{
+				DragSource.m_Draggable.Event_OnDragStart -= this.M_Draggable_Event_OnDragStart;
+				DragSource.m_Draggable.Event_OnDragEnd -= this.DropTarget_Event_OnDragEnd;
+				DragSource.m_Draggable.Event_OnDragStart += this.M_Draggable_Event_OnDragStart;
+				DragSource.m_Draggable.Event_OnDragEnd += this.DropTarget_Event_OnDragEnd;
+			};
+			this.Unloaded += (s, e) =>
+			{
+				DragSource.m_Draggable.Event_OnDragStart -= this.M_Draggable_Event_OnDragStart;
+				DragSource.m_Draggable.Event_OnDragEnd -= this.DropTarget_Event_OnDragEnd;
+			};
 			this.strModelName.Text = cProductBase.m_strModelName;
 		}
 
@@ -42,6 +54,8 @@ namespace SaftyRelay8903.View.ModuleView
 						Source = cModuleBase_InputPort.m_cPortInformation
 					});
 					DragSource.SetDragSourceWithChannel(channelTemplate.Item, cModuleBase_InputPort);
+					DragSource.m_Draggable.Event_OnDragStart -= this.M_Draggable_Event_OnDragStart;
+					DragSource.m_Draggable.Event_OnDragEnd -= this.DropTarget_Event_OnDragEnd;
 					DragSource.m_Draggable.Event_OnDragStart += this.M_Draggable_Event_OnDragStart;
 					DragSource.m_Draggable.Event_OnDragEnd += this.DropTarget_Event_OnDragEnd;
 					DropTarget.SetOnDrop(channelTemplate.Item, this.m_ModuleViewVM.OnDropChannel);
@@ -64,6 +78,8 @@ namespace SaftyRelay8903.View.ModuleView
 						Source = cModuleBase_OutputPort.m_cPortInformation
 					});
 					DragSource.SetDragSourceWithChannel(channelTemplate2.Item, cModuleBase_OutputPort);
+					DragSource.m_Draggable.Event_OnDragStart -= this.M_Draggable_Event_OnDragStart;
+					DragSource.m_Draggable.Event_OnDragEnd -= this.DropTarget_Event_OnDragEnd;
 					DragSource.m_Draggable.Event_OnDragStart += this.M_Draggable_Event_OnDragStart;
 					DragSource.m_Draggable.Event_OnDragEnd += this.DropTarget_Event_OnDragEnd;
 					DropTarget.SetOnDrop(channelTemplate2.Item, this.m_ModuleViewVM.OnDropChannel);
