@@ -492,7 +492,7 @@ namespace SaftyRelay8903.Complier
                 }
                 m_strFaultMCU2 = strFaultList_MCU1;
 
-                if (v_PWR_In_MCU1 == 0 && v_PWR_In_MCU2 == 0)
+                if (powerIn_MCU1 == 0 && powerIn_MCU2 == 0)
                     m_isConnected = false;
                 else
                     m_isConnected = true;
