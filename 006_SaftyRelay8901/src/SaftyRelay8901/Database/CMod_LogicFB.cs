@@ -137,6 +137,7 @@ namespace SaftyRelay8901.Database
             timeCountStart = 0;
             fsm1 = FSM_Button.eStandingBy;
             fsm2 = FSM_Button.eStandingBy;
+            fsm = FSM_Doublehand.eIdle;
         }
 
         private static FSM_Button Edge(FSM_Button fsmButton, bool xin, bool bLast)
