@@ -92,8 +92,8 @@ namespace SaftyRelay8903.CommUart.DownloadUpload
         /// </summary>
         private void Comm_GetPassword(ref CCommData_Config_8501_8502.CStructPassword cStructPassword)
         {
-            UInt16 Address = 0;
-            byte Length = 2;
+            UInt16 Address = CCommData_Config_8501_8502.CStructPassword.ADDRESS;
+            byte Length = CCommData_Config_8501_8502.CStructPassword.LENGTH;
             byte[] data = null;
             cUartCommDoubleMcu.ReadData(Address, Length, out data);
             cStructPassword.SetValue(data);
@@ -105,8 +105,8 @@ namespace SaftyRelay8903.CommUart.DownloadUpload
         private byte[] Comm_SendArrayFBsFrame(CCommData_Config_8501_8502.CStructArrayFBsFrame cArrayFBsFrame,float step)
         {
             byte[] data = new byte[0];
-            UInt16 Address = 8;
-            byte Length = 24;
+            UInt16 Address = CCommData_Config_8501_8502.CStruct_Analog_Frame.ADDRESS;
+            byte Length = CCommData_Config_8501_8502.CStruct_Analog_Frame.LENGTH;
             for (int i = 0; i < cArrayFBsFrame.m_arrayAnalogFrame.Length; i++)
             {
                 byte[] data_i = cArrayFBsFrame.m_arrayAnalogFrame[i].GetValue();
@@ -114,8 +114,8 @@ namespace SaftyRelay8903.CommUart.DownloadUpload
                 data = (data.Concat(data_i)).ToArray();
                 m_Percent +=step;
             }
-            Address = 56;
-            Length = 6;
+            Address = CCommData_Config_8501_8502.CStructSensorFrame.ADDRESS;
+            Length = CCommData_Config_8501_8502.CStructSensorFrame.LENGTH;
             for (int i = 0; i < cArrayFBsFrame.m_arrayCStructSensorsFrame.Length; i++)
             {
                 byte[] data_i = cArrayFBsFrame.m_arrayCStructSensorsFrame[i].GetValue();
@@ -123,8 +123,8 @@ namespace SaftyRelay8903.CommUart.DownloadUpload
                 data = (data.Concat(data_i)).ToArray();
                 m_Percent +=step;
             }
-            Address = 100;
-            Length = 16;
+            Address = CCommData_Config_8501_8502.CStructFBsFrame.ADDRESS;
+            Length = CCommData_Config_8501_8502.CStructFBsFrame.LENGTH;
             for (int i = 0; i < cArrayFBsFrame.m_arrayCStructFBsFrame.Length; i++)
             {
                 byte[] data_i = cArrayFBsFrame.m_arrayCStructFBsFrame[i].GetValue();
@@ -141,8 +141,8 @@ namespace SaftyRelay8903.CommUart.DownloadUpload
         private byte[] CommSendExecutorsFrame(CCommData_Config_8501_8502.CStructArrayExecutorsFrame cStructArrayExecutorsFrame,float step)
         {
             byte[] data = new byte[0];
-            UInt16 Address = 396;
-            byte Length = 6;
+            UInt16 Address = CCommData_Config_8501_8502.CStructExecutorFrame.ADDRESS;
+            byte Length = CCommData_Config_8501_8502.CStructExecutorFrame.LENGTH;
             for (int i = 0; i < cStructArrayExecutorsFrame.m_arrayCStructExecutorsFrame.Length; i++)
             {
                 byte[] data_i = cStructArrayExecutorsFrame.m_arrayCStructExecutorsFrame[i].GetValue();
@@ -158,7 +158,7 @@ namespace SaftyRelay8903.CommUart.DownloadUpload
         /// </summary>
         private byte[] Comm_SendBasicInfo(CCommData_Config_8501_8502.CStructBasicInfo cBasicInfo,float step)
         {
-            UInt16 Address = 0;
+            UInt16 Address = CCommData_Config_8501_8502.CStructBasicInfo.ADDRESS_BasicInfo;
             byte[] data = cBasicInfo.GetValue();
             cUartCommDoubleMcu.WriteData(Address, data);
             m_Percent +=step;
@@ -170,7 +170,7 @@ namespace SaftyRelay8903.CommUart.DownloadUpload
         /// </summary>
         private byte[] Comm_SendFreqValues(CCommData_Config_8501_8502.CStructFreqValues cFreqValues,float step)
         {
-            UInt16 Address = 388;
+            UInt16 Address = CCommData_Config_8501_8502.CStructFreqValues.ADDRESS;
             byte[] data = cFreqValues.GetValue();
             cUartCommDoubleMcu.WriteData(Address, data);
             m_Percent +=step;
@@ -215,8 +215,8 @@ namespace SaftyRelay8903.CommUart.DownloadUpload
         /// </summary>
         private byte[] Comm_GetVerInfo(ref CCommData_Config_8501_8502.CStructFirmwareVer cFirmwareVer, ref float step)
         {
-            UInt16 Address = 440;
-            byte Length = 1;
+            UInt16 Address = CCommData_Config_8501_8502.CStructFirmwareVer.ADDRESS_FirmwareVer;
+            byte Length = CCommData_Config_8501_8502.CStructFirmwareVer.LENGTH;
             byte[] data = null;
             cUartCommDoubleMcu.ReadData(Address, Length, out data);
             cFirmwareVer.SetValue(data);
@@ -229,8 +229,8 @@ namespace SaftyRelay8903.CommUart.DownloadUpload
         /// </summary>
         private byte[] Comm_GetBasicInfo(ref CCommData_Config_8501_8502.CStructBasicInfo cBasicInfo,ref float step)
         {
-            UInt16 Address = 0;
-            byte Length = 8;
+            UInt16 Address = CCommData_Config_8501_8502.CStructBasicInfo.ADDRESS_BasicInfo;
+            byte Length = CCommData_Config_8501_8502.CStructBasicInfo.LENGTH_BasicInfo;
             byte[] data = null;
             cUartCommDoubleMcu.ReadData(Address, Length, out data);
             cBasicInfo.SetValue(data);
@@ -243,8 +243,8 @@ namespace SaftyRelay8903.CommUart.DownloadUpload
         /// </summary>
         private byte[] Comm_GetFreqValues(ref CCommData_Config_8501_8502.CStructFreqValues cFreqValues,ref float step)
         {
-            UInt16 Address = 388;
-            byte Length = 8;
+            UInt16 Address = CCommData_Config_8501_8502.CStructFreqValues.ADDRESS;
+            byte Length = CCommData_Config_8501_8502.CStructFreqValues.LENGTH;
             byte[] data = null;
             cUartCommDoubleMcu.ReadData(Address, Length, out data);
             cFreqValues.SetValue(data);
@@ -257,8 +257,8 @@ namespace SaftyRelay8903.CommUart.DownloadUpload
         /// </summary>
         private byte[] Comm_GetSensorsFrame(ref CCommData_Config_8501_8502.CStructSensorFrame cSensorsFrame, ref float step)
         {
-            UInt16 Address = 56;
-            byte Length = 6;
+            UInt16 Address = CCommData_Config_8501_8502.CStructSensorFrame.ADDRESS;
+            byte Length = CCommData_Config_8501_8502.CStructSensorFrame.LENGTH;
             byte[] data = null;
             cUartCommDoubleMcu.ReadData(Address, Length, out data);
             cSensorsFrame.SetValue(data);
@@ -272,8 +272,8 @@ namespace SaftyRelay8903.CommUart.DownloadUpload
         private byte[] Comm_GetArrayFBsFrame(ref CCommData_Config_8501_8502.CStructArrayFBsFrame cArrayFBsFrame, ref float step)
         {
             byte[] data = new byte[0];
-            UInt16 Address = 8;
-            byte Length = 24;
+            UInt16 Address = CCommData_Config_8501_8502.CStruct_Analog_Frame.ADDRESS;
+            byte Length = CCommData_Config_8501_8502.CStruct_Analog_Frame.LENGTH;
             for (int i = 0; i < cArrayFBsFrame.m_arrayAnalogFrame.Length; i++)
             {
                 byte[] data_i = null;
@@ -282,8 +282,8 @@ namespace SaftyRelay8903.CommUart.DownloadUpload
                 data = (data.Concat(data_i)).ToArray();
                 m_Percent +=step;
             }
-            Address = 56;
-            Length = 6;
+            Address = CCommData_Config_8501_8502.CStructSensorFrame.ADDRESS;
+            Length = CCommData_Config_8501_8502.CStructSensorFrame.LENGTH;
             for (int i = 0; i < cArrayFBsFrame.m_arrayCStructSensorsFrame.Length; i++)
             {
                 byte[] data_i = null;
@@ -292,8 +292,8 @@ namespace SaftyRelay8903.CommUart.DownloadUpload
                 data = (data.Concat(data_i)).ToArray();
                 m_Percent +=step;
             }
-            Address = 100;
-            Length = 16;
+            Address = CCommData_Config_8501_8502.CStructFBsFrame.ADDRESS;
+            Length = CCommData_Config_8501_8502.CStructFBsFrame.LENGTH;
             for (int i = 0; i < cArrayFBsFrame.m_arrayCStructFBsFrame.Length; i++)
             {
                 byte[] data_i = null;
@@ -311,8 +311,8 @@ namespace SaftyRelay8903.CommUart.DownloadUpload
         private byte[] Comm_GetArrayExecutorsFrame(ref CCommData_Config_8501_8502.CStructArrayExecutorsFrame cArrayExecutorsFrame, ref float step)
         {
             byte[] data = new byte[0];
-            UInt16 Address = 396;
-            byte Length = 6;
+            UInt16 Address = CCommData_Config_8501_8502.CStructExecutorFrame.ADDRESS;
+            byte Length = CCommData_Config_8501_8502.CStructExecutorFrame.LENGTH;
             for (int i = 0; i < cArrayExecutorsFrame.m_arrayCStructExecutorsFrame.Length; i++)
             {
                 byte[] data_i = null;
