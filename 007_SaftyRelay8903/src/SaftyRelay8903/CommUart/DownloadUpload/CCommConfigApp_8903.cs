@@ -79,7 +79,7 @@ namespace SaftyRelay8903.CommUart.DownloadUpload
         /// </summary>
         private byte[] Comm_SendBasicInfo(CCommData_Config_8903.CStructBasicInfo cBasicInfo, int step)
         {
-            UInt16 Address = 0;
+            UInt16 Address = CCommData_Config_8903.CStructBasicInfo.ADDRESS_BasicInfo;
             byte[] data = cBasicInfo.GetValue();
             cUartCommDoubleMcu.WriteData(Address, data);
             Percent += step;
@@ -92,11 +92,11 @@ namespace SaftyRelay8903.CommUart.DownloadUpload
         private byte[] Comm_SendArrayFBsFrame(CCommData_Config_8903.CStructArrayFBFrame cArrayFBsFrame, int step)
         {
             UInt16 Address_Sensor = 12;
-            byte Length_Sensor = 6;
+            byte Length_Sensor = CCommData_Config_8903.CStructSensorFrame.LENGTH;
             UInt16 Address_Logic = 72;
-            byte Length_Logic = 12;
+            byte Length_Logic = CCommData_Config_8903.CStructLogicFrame.LENGTH;
             UInt16 Address_Executor = 360;
-            byte Length_Executor = 4;
+            byte Length_Executor = CCommData_Config_8903.CStructExecutorFrame.LENGTH;
             byte[] data = new byte[0];
             //传感器
             for (int i = 0; i < cArrayFBsFrame.m_arraySensor.Length; i++)
@@ -162,7 +162,7 @@ namespace SaftyRelay8903.CommUart.DownloadUpload
         private byte[] Comm_GetVerInfo(ref CCommData_Config_8903.CStructFirmwareVer cFirmwareVer, ref int step)
         {
             UInt16 Address = 378;
-            byte Length = 1;
+            byte Length = CCommData_Config_8903.CStructFirmwareVer.LENGTH;
             byte[] data = null;
             cUartCommDoubleMcu.ReadData(Address, Length, out data);
             cFirmwareVer.SetValue(data);
@@ -183,8 +183,8 @@ namespace SaftyRelay8903.CommUart.DownloadUpload
         /// </summary>
         private byte[] Comm_GetBasicInfo(ref CCommData_Config_8903.CStructBasicInfo cBasicInfo,ref int step)
         {
-            UInt16 Address = 0;
-            byte Length = 12;
+            UInt16 Address = CCommData_Config_8903.CStructBasicInfo.ADDRESS_BasicInfo;
+            byte Length = CCommData_Config_8903.CStructBasicInfo.LENGTH_BasicInfo;
             byte[] data = null;
             cUartCommDoubleMcu.ReadData(Address, Length, out data);
             cBasicInfo.SetValue(data);
@@ -194,8 +194,8 @@ namespace SaftyRelay8903.CommUart.DownloadUpload
 
         private void Comm_GetPassword(ref CCommData_Config_8903.CStructPassword cStructPassword)
         {
-            UInt16 Address = 0;
-            byte Length = 2;
+            UInt16 Address = CCommData_Config_8903.CStructPassword.ADDRESS;
+            byte Length = CCommData_Config_8903.CStructPassword.LENGTH;
             byte[] data = null;
             cUartCommDoubleMcu.ReadData(Address, Length, out data);
             cStructPassword.SetValue(data);
@@ -217,11 +217,11 @@ namespace SaftyRelay8903.CommUart.DownloadUpload
         private byte[] Comm_GetArrayFBsFrame(ref CCommData_Config_8903.CStructArrayFBFrame cArrayFBsFrame, ref int step)
         {
             UInt16 Address_Sensor = 12;
-            byte Length_Sensor = 6;
+            byte Length_Sensor = CCommData_Config_8903.CStructSensorFrame.LENGTH;
             UInt16 Address_Logic = 72;
-            byte Length_Logic = 12;
+            byte Length_Logic = CCommData_Config_8903.CStructLogicFrame.LENGTH;
             UInt16 Address_Executor = 360;
-            byte Length_Executor = 4;
+            byte Length_Executor = CCommData_Config_8903.CStructExecutorFrame.LENGTH;
             byte[] data = new byte[0];
             //传感器
             for (int i = 0; i < cArrayFBsFrame.m_arraySensor.Length; i++)
