@@ -128,8 +128,8 @@ namespace SaftyRelay8901.CommUart
 
         private void Comm_GetPassword(ref CCommData_Config_8901.CStructPassword cStructPassword)
         {
-            UInt16 addr = 0x00;
-            byte   length = 0x02;
+            UInt16 addr = CCommData_Config_8901.CStructPassword.ADDRESS;
+            byte   length = CCommData_Config_8901.CStructPassword.LENGTH;
             byte[] sendDataArray = null;
 
             cUartCommDoubleMcu.ReadData(addr, length, ref sendDataArray);
@@ -173,8 +173,8 @@ namespace SaftyRelay8901.CommUart
         #region 独立block的下载下载
         private byte[] Comm_GetArrayFBsFrame(ref CCommData_Config_8901.CStructArrayFBsFrame cArrayFBsFrame, ref int step)
         {
-            UInt16 addr  = 0x18;
-            byte   length = 10;
+            UInt16 addr  = CCommData_Config_8901.CStructFBsFrame.ADDRESS_FB;
+            byte   length = CCommData_Config_8901.CStructFBsFrame.LENGTH_FB;
 
             byte[] sendDataArrayArr = new byte[0];
 
@@ -194,8 +194,8 @@ namespace SaftyRelay8901.CommUart
 
         private byte[] Comm_SendArrayFBsFrame(CCommData_Config_8901.CStructArrayFBsFrame cArrayFBsFrame, int step)
         {
-            UInt16 addr = 0x18;
-            byte length = 10;
+            UInt16 addr = CCommData_Config_8901.CStructFBsFrame.ADDRESS_FB;
+            byte length = CCommData_Config_8901.CStructFBsFrame.LENGTH_FB;
 
             byte[] sendDataArrayArr = new byte[0];
 
@@ -214,8 +214,8 @@ namespace SaftyRelay8901.CommUart
 
         private byte[] Comm_GetSensorsFrame(ref CCommData_Config_8901.CStructSensorsFrame cSensorsFrame, ref int step)
         {
-            UInt16 addr  = 0x0C;
-            byte   length = 12;
+            UInt16 addr  = CCommData_Config_8901.CStructSensorsFrame.ADDRESS_Sensors;
+            byte   length = CCommData_Config_8901.CStructSensorsFrame.LENGTH_Sensors;
             byte[] sendDataArray = null;
 
             cUartCommDoubleMcu.ReadData(addr, length, ref sendDataArray);
@@ -228,7 +228,7 @@ namespace SaftyRelay8901.CommUart
 
         private byte[] Comm_SendSensorsFrame(CCommData_Config_8901.CStructSensorsFrame cSensorsFrame, int step)
         {
-            UInt16 addr = 0x0C;
+            UInt16 addr = CCommData_Config_8901.CStructSensorsFrame.ADDRESS_Sensors;
 
             byte[] sendDataArray = cSensorsFrame.GetValue();
 
@@ -240,8 +240,8 @@ namespace SaftyRelay8901.CommUart
 
         private byte[] Comm_GetBasicInfo(ref CCommData_Config_8901.CStructBasicInfo cBasicInfo, ref int step)
         {
-            UInt16 addr = 0x00;
-            byte   length = 12;
+            UInt16 addr = CCommData_Config_8901.CStructBasicInfo.ADDRESS_BasicInfo;
+            byte   length = CCommData_Config_8901.CStructBasicInfo.LENGTH_BasicInfo;
 
             byte[] sendDataArray = null;
             cUartCommDoubleMcu.ReadData(addr, length, ref sendDataArray);
@@ -254,7 +254,7 @@ namespace SaftyRelay8901.CommUart
 
         private byte[] Comm_SendBasicInfo(CCommData_Config_8901.CStructBasicInfo cBasicInfo, int step)
         {
-            UInt16 addr = 0x00;
+            UInt16 addr = CCommData_Config_8901.CStructBasicInfo.ADDRESS_BasicInfo;
             
             byte[] sendDataArray = cBasicInfo.GetValue();
             cUartCommDoubleMcu.WriteData(addr, sendDataArray);
@@ -265,8 +265,8 @@ namespace SaftyRelay8901.CommUart
 
         private byte[] Comm_GetVerInfo(ref CCommData_Config_8901.CStructFirmwareVer cFirmwareVer, ref int step)
         {
-            UInt16 addr = 0xCE;
-            byte length = 1;
+            UInt16 addr = CCommData_Config_8901.CStructFirmwareVer.ADDRESS_FirmwareVer;
+            byte length = CCommData_Config_8901.CStructFirmwareVer.LENGTH;
 
             byte[] sendDataArray = null;
             cUartCommDoubleMcu.ReadData(addr, length, ref sendDataArray);
@@ -279,7 +279,7 @@ namespace SaftyRelay8901.CommUart
 
         private byte[] Comm_SendVerInfo(CCommData_Config_8901.CStructFirmwareVer cFirmwareInfo, int step)
         {
-            UInt16 addr = 0xCE;
+            UInt16 addr = CCommData_Config_8901.CStructFirmwareVer.ADDRESS_FirmwareVer;
 
             byte[] sendDataArray = cFirmwareInfo.GetValue();
             cUartCommDoubleMcu.WriteData(addr, sendDataArray);
