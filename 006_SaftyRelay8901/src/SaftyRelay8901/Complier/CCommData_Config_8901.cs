@@ -202,7 +202,7 @@ namespace SaftyRelay8901.Complier
             {
                 try
                 {
-                    byte[] data   = new byte[12];
+                    byte[] data   = new byte[LENGTH_Sensors];
                     for (int i = 0; i < 6; i++)
                     {
                         data[i] = m_arraySensorType[i];
@@ -303,7 +303,7 @@ namespace SaftyRelay8901.Complier
                 }
             }
 
-            private byte[] byteData = new byte[12];
+            private byte[] byteData = new byte[LENGTH_BasicInfo];
             public void ClearData()
             {
                 byte[] cData = new byte[LENGTH_BasicInfo];
@@ -314,7 +314,7 @@ namespace SaftyRelay8901.Complier
             {
                 try
                 {
-                    for (int i = 0; i < 12; i++)
+                    for (int i = 0; i < LENGTH_BasicInfo; i++)
                     {
                         byteData[i] = bytes[i];
                     }
@@ -333,8 +333,8 @@ namespace SaftyRelay8901.Complier
             {
                 try
                 {
-                    byte[] data = new byte[12];
-                    for (int i = 0; i < 12; i++)
+                    byte[] data = new byte[LENGTH_BasicInfo];
+                    for (int i = 0; i < LENGTH_BasicInfo; i++)
                     {
                         data[i] = byteData[i];
                     }
