@@ -225,7 +225,7 @@ namespace SaftyRelay8903.Complier
             int fbsIndex = 0;
             for (int i = 0; i < tempModuleList1.Count(); i++)
             {
-                if (fbsIndex < 7)
+                if (fbsIndex < NumMaxSeneor)
                 {
                     Complier_TransformFromCModToFrameSensor(tempModuleList1[i], ref cDataUartConfig.m_cArrayFBsFrame.m_arrayCStructSensorsFrame[tempModuleList1[i].m_IndexCalculate - 101]);
                     fbsIndex++;
@@ -257,7 +257,7 @@ namespace SaftyRelay8903.Complier
             fbsIndex = 0;
             for (int i = 0; i < tempModuleList3.Count(); i++)
             {
-                if (fbsIndex < 5)
+                if (fbsIndex < NumMaxExecutor)
                 {
                     int nOffSet = 0;
                     if (tempModuleList3[i].m_OutputPortNo >> 2 != 0)
