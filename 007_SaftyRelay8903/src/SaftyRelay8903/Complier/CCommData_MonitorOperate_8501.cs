@@ -317,7 +317,7 @@ namespace SaftyRelay8903.Complier
                     }
                 }
             }
-            for ( int i = 0; i < 6; i++ )
+            for ( int i = 0; i < OutCount; i++ )
             {
                 if ( cOutValues[ i ].m_strStatus != "" )
                 {
