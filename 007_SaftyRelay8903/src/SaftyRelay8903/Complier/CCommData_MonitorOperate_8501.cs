@@ -277,12 +277,12 @@ namespace SaftyRelay8903.Complier
             cInValues[6].m_strStatus = "";
             cInValues[7].m_strStatus = "";
             cInValues[8].m_strStatus = "";
-            if (CNumberTool.GetBitValue(status_io_Fault, (UInt16)(8)))
+            if (CNumberTool.GetBitValue(status_io_Fault, 8))
             {
                 cInValues[5].m_strStatus = Application.Current.FindResource("ProximitySwitchSampleUnbalanceFault") as string;
                 cInValues[6].m_strStatus = Application.Current.FindResource("ProximitySwitchSampleUnbalanceFault") as string;
             }
-            if (CNumberTool.GetBitValue(status_io_Fault, (UInt16)(9)))
+            if (CNumberTool.GetBitValue(status_io_Fault, 9))
             {
                 cInValues[7].m_strStatus = Application.Current.FindResource("EncodersSampleUnbalanceFault") as string;
                 cInValues[8].m_strStatus = Application.Current.FindResource("EncodersSampleUnbalanceFault") as string;
