@@ -932,7 +932,7 @@ namespace SaftyRelay8903.Complier
             }
             public int GetLength()
             {
-                return 7;
+                return NumMaxExecutors;
             }
             public void ClearData()
             {
