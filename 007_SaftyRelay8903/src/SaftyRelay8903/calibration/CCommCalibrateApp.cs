@@ -196,7 +196,7 @@ namespace SaftyRelay8903.Calibration
             try
             {
                 var startadress = (ushort)0;
-                var size = (byte)16;
+                var size = CCommData_Calibrate_8501.CStructCalibrate.LENGTH;
                 byte[] rt_value = null;
                 cUartCommDoubleMcu.ReadData_Calibrate(startadress, size, ref rt_value);
                 calibrate_AO1.SetValue(rt_value);
@@ -226,7 +226,7 @@ namespace SaftyRelay8903.Calibration
             try
             {
                 var startadress = (ushort)16;
-                var size = (byte)16;
+                var size = CCommData_Calibrate_8501.CStructCalibrate.LENGTH;
                 byte[] rt_value = null;
                 cUartCommDoubleMcu.ReadData_Calibrate(startadress, size, ref rt_value);
                 calibrate_AO2.SetValue(rt_value);
