@@ -74,7 +74,7 @@ namespace SaftyRelay8901.Projects
                 switch (value)
                 {
                     case CProject.Enum_ModeStatus.eEdit:
-                        this.m_cProjectStatus.m_StatusText = Application.Current.TryFindResource((object)"Editing") as string;
+                        this.m_cProjectStatus.m_StatusText = Application.Current.TryFindResource("Editing") as string;
                         this.m_cProjectStatus.m_StatusColor = Color.FromRgb(182, 210, 255);
                         if (this.m_cCanvasEngine != null)
                         {
@@ -83,14 +83,14 @@ namespace SaftyRelay8901.Projects
                         }
                         break;
                     case CProject.Enum_ModeStatus.eSimulate:
-                        this.m_cProjectStatus.m_StatusText = Application.Current.TryFindResource((object)"Simulating") as string;
+                        this.m_cProjectStatus.m_StatusText = Application.Current.TryFindResource("Simulating") as string;
                         this.m_cProjectStatus.m_StatusColor = Color.FromRgb(221, 181, 111);
                         this.m_cCanvasEngine.bIsEnabled = false;
                         this.m_cCanvasEngine.cFbOperation.m_cMultiSelectList.Clear();
                         this.MaskControl(value);
                         break;
                     case CProject.Enum_ModeStatus.eMonitor:
-                        this.m_cProjectStatus.m_StatusText = Application.Current.TryFindResource((object)"Monitoring") as string;
+                        this.m_cProjectStatus.m_StatusText = Application.Current.TryFindResource("Monitoring") as string;
                         this.m_cProjectStatus.m_StatusColor = Color.FromRgb(153, 218, 139);
                         this.m_cCanvasEngine.bIsEnabled = false;
                         this.m_cCanvasEngine.cFbOperation.m_cMultiSelectList.Clear();
@@ -174,11 +174,11 @@ namespace SaftyRelay8901.Projects
             this.m_ToolBar_Project.EventAfter_BtnStartMonitorClick += this.ToolBar_Project_EventAfter_BtnStartMonitorClick;
             this.m_ToolBar_Project.EventAfter_BtnStartSimulateClick += this.ToolBar_Project_EventAfter_BtnStartSimulateClick;
             this.m_MainArea = new MainArea(this.m_cCanvasEngine);
-            this.m_MainArea.m_OutConsoleControl.Content = ((object)this.m_Window_OutputConsle);
-            this.m_MainArea.m_WorkView.Content = ((object)this.m_WorkView);
-            this.m_MainArea.m_ModuleList.Content = ((object)this.m_ModulesListView);
-            this.m_MainArea.m_BasicInforControl.Content = ((object)this.m_BaseInforView);
-            this.m_MainArea.m_Thumbnail.Content = ((object)this.m_WorkView.m_ThumbNail);
+            this.m_MainArea.m_OutConsoleControl.Content = this.m_Window_OutputConsle;
+            this.m_MainArea.m_WorkView.Content = this.m_WorkView;
+            this.m_MainArea.m_ModuleList.Content = this.m_ModulesListView;
+            this.m_MainArea.m_BasicInforControl.Content = this.m_BaseInforView;
+            this.m_MainArea.m_Thumbnail.Content = this.m_WorkView.m_ThumbNail;
             this.m_cCanvasEngine.SetupParam(this.m_WorkView.View);
             this.m_cCanvasEngine.CanvasInit(cProduct);
             this.m_cCanvasEngine.CanvasAddPorts();
@@ -192,7 +192,7 @@ namespace SaftyRelay8901.Projects
                 Message = MessageType.Operating,
                 Result = true
             };
-            this.OnProjectContentChanged((object)new object(), e);
+            this.OnProjectContentChanged(new object(), e);
         }
 
         private void ToolBar_Project_EventAfter_BtnStartSimulateClick()
@@ -225,13 +225,13 @@ namespace SaftyRelay8901.Projects
 
         public void SetMonitorControl()
         {
-            this.m_MainArea.m_ModuleList.Content = ((object)this.m_cOnlineOperation.monitorControl);
+            this.m_MainArea.m_ModuleList.Content = this.m_cOnlineOperation.monitorControl;
         }
 
         public void OnlineExit()
         {
             this.m_MainArea.Mode_Monitor_OFF();
-            this.m_MainArea.m_ModuleList.Content = ((object)this.m_ModulesListView);
+            this.m_MainArea.m_ModuleList.Content = this.m_ModulesListView;
             this.m_BaseInforView.ExitLockMode();
             this.m_eStatus = CProject.Enum_ModeStatus.eEdit;
             this.m_cOnlineOperation = null;
@@ -241,7 +241,7 @@ namespace SaftyRelay8901.Projects
         {
             if (!this.BuildProject())
             {
-                MessageBox.Show(Application.Current.TryFindResource((object)"plsCompileFirst") as string);
+                MessageBox.Show(Application.Current.TryFindResource("plsCompileFirst") as string);
                 return;
             }
             this.m_CSimulator = new CSimulator(this.m_cModuleCollection);
@@ -283,7 +283,7 @@ namespace SaftyRelay8901.Projects
                     Message = MessageType.Operating,
                     Result = true
                 };
-                this.OnProjectContentChanged((object)new object(), e);
+                this.OnProjectContentChanged(new object(), e);
             }
         }
 
@@ -297,7 +297,7 @@ namespace SaftyRelay8901.Projects
                     Message = MessageType.Operating,
                     Result = true
                 };
-                this.OnProjectContentChanged((object)new object(), e);
+                this.OnProjectContentChanged(new object(), e);
             }
         }
 
@@ -323,10 +323,10 @@ namespace SaftyRelay8901.Projects
                 case CProject.Enum_ModeStatus.eEdit:
                     return true;
                 case CProject.Enum_ModeStatus.eSimulate:
-                    strRes = (Application.Current.TryFindResource((object)"plsExitSimulate") as string);
+                    strRes = (Application.Current.TryFindResource("plsExitSimulate") as string);
                     break;
                 case CProject.Enum_ModeStatus.eMonitor:
-                    strRes = (Application.Current.TryFindResource((object)"plsExitMonitor") as string);
+                    strRes = (Application.Current.TryFindResource("plsExitMonitor") as string);
                     break;
             }
             return false;
@@ -339,10 +339,10 @@ namespace SaftyRelay8901.Projects
                 case CProject.Enum_ModeStatus.eEdit:
                     return true;
                 case CProject.Enum_ModeStatus.eSimulate:
-                    strRes = (Application.Current.TryFindResource((object)"plsExitSimulate") as string);
+                    strRes = (Application.Current.TryFindResource("plsExitSimulate") as string);
                     break;
                 case CProject.Enum_ModeStatus.eMonitor:
-                    strRes = (Application.Current.TryFindResource((object)"plsExitMonitor") as string);
+                    strRes = (Application.Current.TryFindResource("plsExitMonitor") as string);
                     break;
             }
             return false;
@@ -355,10 +355,10 @@ namespace SaftyRelay8901.Projects
                 case CProject.Enum_ModeStatus.eEdit:
                     return true;
                 case CProject.Enum_ModeStatus.eSimulate:
-                    strRes = (Application.Current.TryFindResource((object)"plsExitSimulate") as string);
+                    strRes = (Application.Current.TryFindResource("plsExitSimulate") as string);
                     break;
                 case CProject.Enum_ModeStatus.eMonitor:
-                    strRes = (Application.Current.TryFindResource((object)"plsExitMonitor") as string);
+                    strRes = (Application.Current.TryFindResource("plsExitMonitor") as string);
                     break;
             }
             return false;
@@ -371,10 +371,10 @@ namespace SaftyRelay8901.Projects
                 case CProject.Enum_ModeStatus.eEdit:
                     return true;
                 case CProject.Enum_ModeStatus.eSimulate:
-                    strRes = (Application.Current.TryFindResource((object)"plsExitSimulate") as string);
+                    strRes = (Application.Current.TryFindResource("plsExitSimulate") as string);
                     break;
                 case CProject.Enum_ModeStatus.eMonitor:
-                    strRes = (Application.Current.TryFindResource((object)"plsExitMonitor") as string);
+                    strRes = (Application.Current.TryFindResource("plsExitMonitor") as string);
                     break;
             }
             return false;
@@ -403,13 +403,13 @@ namespace SaftyRelay8901.Projects
                 int num = Convert.ToUInt16(this.m_cProduct.m_strCommPassword);
                 if (num > 9999 || num < 0)
                 {
-                    MessageBox.Show(Application.Current.TryFindResource((object)"errInvailPassword") as string);
+                    MessageBox.Show(Application.Current.TryFindResource("errInvailPassword") as string);
                     return false;
                 }
             }
             catch (Exception)
             {
-                MessageBox.Show(Application.Current.TryFindResource((object)"errInvailPassword") as string);
+                MessageBox.Show(Application.Current.TryFindResource("errInvailPassword") as string);
                 return false;
             }
             return true;
@@ -432,7 +432,7 @@ namespace SaftyRelay8901.Projects
             IComplier complier = this.m_cProduct.New_IComplier();
             if (complier.DeComplieFromUart(cData, this.m_cProduct) < 0)
             {
-                strRes = ((Application.Current.FindResource((object)"errModelMismatch") as string));
+                strRes = ((Application.Current.FindResource("errModelMismatch") as string));
                 return -1;
             }
             this.m_cModuleCollection.ClearModuleCollection();
@@ -453,7 +453,7 @@ namespace SaftyRelay8901.Projects
                 Message = MessageType.Operating,
                 Result = true
             };
-            this.OnProjectContentChanged((object)new object(), e);
+            this.OnProjectContentChanged(new object(), e);
             return 1;
         }
 
@@ -507,7 +507,7 @@ namespace SaftyRelay8901.Projects
                 Message = MessageType.Operating,
                 Result = true
             };
-            this.OnProjectContentChanged((object)this, e);
+            this.OnProjectContentChanged(this, e);
         }
 
         public enum Enum_ModeStatus
