@@ -447,17 +447,17 @@ namespace SaftyRelay8903.Complier
                 double vdd_MCU1 = 3.3 * temper_vrefint_cal_MCU1 / adc_vref_MCU1;
                 double vdd_MCU2 = 3.3 * temper_vrefint_cal_MCU2 / adc_vref_MCU2;
 
-                double v_PWR_In_MCU1 = (double)powerIn_MCU1 * vdd_MCU1 / 4095 * 43.9 / 3.9 + 1;
-                double v_PWR_In_MCU2 = (double)powerIn_MCU2 * vdd_MCU2 / 4095 * 43.9 / 3.9 + 1;
+                double v_PWR_In_MCU1 = powerIn_MCU1 * vdd_MCU1 / 4095 * 43.9 / 3.9 + 1;
+                double v_PWR_In_MCU2 = powerIn_MCU2 * vdd_MCU2 / 4095 * 43.9 / 3.9 + 1;
 
-                double v_PWR_Coil_MCU1 = (double)powerCoil_MCU1 * vdd_MCU1 / 4095 * 38.8 / 6.8;
-                double v_PWR_Coil_MCU2 = (double)powerCoil_MCU2 * vdd_MCU2 / 4095 * 38.8 / 6.8;
+                double v_PWR_Coil_MCU1 = powerCoil_MCU1 * vdd_MCU1 / 4095 * 38.8 / 6.8;
+                double v_PWR_Coil_MCU2 = powerCoil_MCU2 * vdd_MCU2 / 4095 * 38.8 / 6.8;
 
-                double vtemper_1 = ((double)temper_ts_cal1_MCU1 * vdd_MCU1) / 4095;
-                T1 = (vtemper_1 * 1000 - (double)(run_Temper_MCU1) * vdd_MCU1 / 4095 * 1000) / 4.3 + 30;
+                double vtemper_1 = (temper_ts_cal1_MCU1 * vdd_MCU1) / 4095;
+                T1 = (vtemper_1 * 1000 - run_Temper_MCU1 * vdd_MCU1 / 4095 * 1000) / 4.3 + 30;
 
-                double vtemper_2 = ((double)temper_ts_cal1_MCU2 * vdd_MCU2) / 4095;
-                T2 = (vtemper_2 * 1000 - (double)(run_Temper_MCU2) * vdd_MCU2 / 4095 * 1000) / 4.3 + 30;
+                double vtemper_2 = (temper_ts_cal1_MCU2 * vdd_MCU2) / 4095;
+                T2 = (vtemper_2 * 1000 - run_Temper_MCU2 * vdd_MCU2 / 4095 * 1000) / 4.3 + 30;
 
                 V_PWR_In = (v_PWR_In_MCU1 + v_PWR_In_MCU2) / 2;
                 V_PWR_Coil = (v_PWR_Coil_MCU1 + v_PWR_Coil_MCU2) / 2;
