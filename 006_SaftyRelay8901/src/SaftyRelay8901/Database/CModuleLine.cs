@@ -125,7 +125,7 @@ namespace SaftyRelay8901.Database
 
                     break;
                 case CValue.eValueType.eFloat32_t:
-                    if (Convert.ToDouble(val.objValue) > (double)0)
+                    if (Convert.ToDouble(val.objValue) > 0)
                     {
                         backColor = true;
                     }
@@ -229,9 +229,9 @@ namespace SaftyRelay8901.Database
 
         public void LineInit()
         {
-            this.ConnectLine.StrokeThickness = Properties.Settings.Default.workPanelWidth / (double)100 * 0.3;
-            this.BorderLine.StrokeThickness = Properties.Settings.Default.workPanelWidth / (double)100 * 0.4;
-            this.ExtraLine.StrokeThickness = Properties.Settings.Default.workPanelWidth / (double)100 * 2;
+            this.ConnectLine.StrokeThickness = Properties.Settings.Default.workPanelWidth / 100 * 0.3;
+            this.BorderLine.StrokeThickness = Properties.Settings.Default.workPanelWidth / 100 * 0.4;
+            this.ExtraLine.StrokeThickness = Properties.Settings.Default.workPanelWidth / 100 * 2;
         }
     }
 }
