@@ -94,8 +94,8 @@ namespace SaftyRelay8901.Database
             }
             // 添加设备信息
             cJsonRecord.m_ModelCode = cProduct.m_ModelCode;
-            cJsonRecord.m_ConfigID = (int)cProduct.m_ConfigID;
-            cJsonRecord.m_MbSlaveAddr = (int)cProduct.m_MbSlaveAddr;
+            cJsonRecord.m_ConfigID = cProduct.m_ConfigID;
+            cJsonRecord.m_MbSlaveAddr = cProduct.m_MbSlaveAddr;
             // 然后编码
             strJsonText = JsonConvert.SerializeObject(cJsonRecord);
             return 1;
