@@ -272,7 +272,7 @@ namespace SaftyRelay8903.Database {
                 {
                     if (item_sub.IsNetSelected)
                     {
-                        return item_sub as CModuleBase.CSubPin;
+                        return item_sub;
                     }
                 }
 
@@ -280,7 +280,7 @@ namespace SaftyRelay8903.Database {
                 {
                     if (item_sub.IsNetSelected)
                     {
-                        return item_sub as CModuleBase.CSubOutPin;
+                        return item_sub;
                     }
                 }
             }
@@ -772,7 +772,7 @@ namespace SaftyRelay8903.Database {
                     }
 
                     temp.m_ID = i + 1;
-                    temp.SetPosition((double)listJsonMod[i].m_Left, (double)listJsonMod[i].m_Top);
+                    temp.SetPosition(listJsonMod[i].m_Left, listJsonMod[i].m_Top);
                     temp.SaveModuleLastPt();
                     temp.ParamTransFromStringArray(listJsonMod[i].m_listParam);
                     dict.Add(i + 1, temp);
