@@ -24,7 +24,7 @@ namespace SaftyRelay8903.Database
             m_TypeCode = 204;
             PinInitData(new System.Collections.Generic.List<CPinInit>
             {
-                new CPinInit { cValue=new CValue { objValue=(float)0f,type=CValue.eValueType.eFloat32_t} }           
+                new CPinInit { cValue=new CValue { objValue=0f,type=CValue.eValueType.eFloat32_t} }           
             },
             new System.Collections.Generic.List<CPinInit>
             {
