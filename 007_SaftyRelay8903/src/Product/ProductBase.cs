@@ -143,7 +143,7 @@ namespace SaftyRelay8903.Product
                 {
                     if (value != "****")
                     {
-                        commPassword = (ushort)Convert.ToUInt16(value);
+                        commPassword = Convert.ToUInt16(value);
                     }
                 }
                 catch (Exception)
@@ -225,8 +225,7 @@ namespace SaftyRelay8903.Product
 
         public SafConfigExInterface.InterfaceProject.IProject InitProject()
         {
-            CProject t = new CProject(this);
-            return t;
+            return new CProject(this);
         }
 
         public void SetUser(SafConfigExInterface.classUser.CUserBase cUser)
