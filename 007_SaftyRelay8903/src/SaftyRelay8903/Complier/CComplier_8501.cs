@@ -422,7 +422,7 @@ namespace SaftyRelay8903.Complier
                     }
 
                     List<string> strTempValu = new List<string>();
-                    double dtemp = (double)cDataUartConfig.m_cArrayFBsFrame.m_arrayCStructFBsFrame[i].m_Time_pra;
+                    double dtemp = cDataUartConfig.m_cArrayFBsFrame.m_arrayCStructFBsFrame[i].m_Time_pra;
 
                     if (newModule as CMod_Frequency_Monitor != null)
                     {
