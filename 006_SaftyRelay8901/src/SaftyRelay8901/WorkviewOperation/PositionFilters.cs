@@ -171,7 +171,7 @@ namespace SaftyRelay8901.WorkviewOperation
             if (cMod is CModuleFunctionBlockControl)
             {
                 if (pt.X <Sector[0] ||
-                    pt.X + ((FrameworkElement)cMod).ActualWidth > Sector[1])
+                    pt.X + cMod.ActualWidth > Sector[1])
                 {
                     return false;
                 }
