@@ -111,7 +111,7 @@ namespace SaftyRelay8901.Complier
                 if (m is CMod_SafetyMat)
                 {
                     numOfSafetyMat++;
-                    cModSft = m as CModuleBase;
+                    cModSft = m;
                 }
             }
 

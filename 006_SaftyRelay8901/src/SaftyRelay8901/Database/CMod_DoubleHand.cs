@@ -30,7 +30,7 @@ namespace SaftyRelay8901.Database
             {
                 for (int i = 0; i < m_ListOutput[j].m_ListPinConnected.Count(); i++)
                 {
-                    var obj = m_ListOutput[j].m_ListPinConnected[i].m_Parent as CModuleBase;
+                    var obj = m_ListOutput[j].m_ListPinConnected[i].m_Parent;
                     if (obj != null && obj.m_ListOutput[j].m_ListPinConnected[0] != null &&
                         obj.m_ListOutput[j].m_ListPinConnected[0].m_Parent is CMod_DoubleHandLogic)
                     {
