@@ -336,7 +336,7 @@ namespace SaftyRelay8901.View
             //F element
             System.Windows.Shapes.Rectangle pp = new System.Windows.Shapes.Rectangle()
             {
-                Stroke = (System.Windows.Media.Brush)System.Windows.Media.Brushes.LightGray,
+                Stroke = System.Windows.Media.Brushes.LightGray,
                 StrokeThickness = 1
             };
             SecondBase.Children.Add(pp);
