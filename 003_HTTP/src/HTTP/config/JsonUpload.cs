@@ -144,7 +144,7 @@ namespace HTTP.JsonUpload
                     long interval = now.Ticks - createDate.Ticks;
                     TimeSpan t = new TimeSpan(interval);
 
-                    if (t.TotalDays > (double)days)
+                    if (t.TotalDays > days)
                     {
                         File.Delete(filePath);
                     }
