@@ -617,7 +617,7 @@ namespace CommunicationDevice.NFC
 
 
             HFREADER_CONFIG configResult = new HFREADER_CONFIG();
-            configResult.workMode = (byte)0x12;
+            configResult.workMode = 0x12;
             configResult.readerAddr = 0x01;
             configResult.cmdMode = 0x01;
             configResult.afiCtrl = 0x00;
