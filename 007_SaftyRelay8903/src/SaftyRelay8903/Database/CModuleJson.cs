@@ -7,8 +7,7 @@ namespace SaftyRelay8903.Database
     {
         public string ReadStringFromFile(string strPath)
         {
-            string strRes = File.ReadAllText(strPath);
-            return strRes;
+            return File.ReadAllText(strPath);
         }
         public void WriteStringFromFile(string strPath, string strContent)
         {
