@@ -929,8 +929,7 @@ namespace SaftyRelay8903.Database
 
         public System.Windows.Rect GetRect()
         {
-            System.Windows.Rect rect = new System.Windows.Rect(Left, Top, this.ActualWidth, this.ActualHeight);
-            return rect;
+            return new System.Windows.Rect(Left, Top, this.ActualWidth, this.ActualHeight);
         }
 
         public RectangleGeometry rectangleGeometry;
