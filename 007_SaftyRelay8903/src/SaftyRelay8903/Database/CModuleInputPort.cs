@@ -52,13 +52,11 @@ namespace SaftyRelay8903.Database
         }
         public override List<CModuleBase> DeleteRelationship()
         {
-            List<CModuleBase> result = new List<CModuleBase>();
-            return result;
+            return new List<CModuleBase>();
         }
         public override List<CModuleBase> RecoverRelationship()
         {
-            List<CModuleBase> result = new List<CModuleBase>();
-            return result;
+            return new List<CModuleBase>();
         }
         public CModuleBase GetConnectedLine(CModuleBase cModule)
         {
