@@ -37,20 +37,22 @@ namespace SafConfig.Tests
     {
 
         /// <summary>
-        /// A relay stand-in on one end of a pseudo-terminal pair and the plug-in's port open on the other
+        /// A relay stand-in on one end of a pseudo-terminal pair and the plug-in's port open on the other; with
+        /// bServe false the stand-in only builds answers and the test plays the relay on m_Dev itself
         /// </summary>
         internal sealed class RelayLine : IDisposable
         {
             private readonly Process m_Socat;
             private readonly string m_Dir;
+            public readonly string m_Dev;
             public readonly RelayStandIn m_Relay;
             public readonly CPortApp_Uart m_Port;
 
-            public RelayLine(string product, ushort password)
+            public RelayLine(string product, ushort password, bool bServe = true)
             {
                 m_Dir = Directory.CreateTempSubdirectory("relay").FullName;
                 string host = Path.Combine(m_Dir, "host");
-                string dev = Path.Combine(m_Dir, "dev");
+                string dev = m_Dev = Path.Combine(m_Dir, "dev");
                 m_Socat = Process.Start(new ProcessStartInfo("socat",
                     "pty,raw,echo=0,link=" + host + " pty,raw,echo=0,link=" + dev) { UseShellExecute = false });
                 for (int i = 0; i < 100 && !(File.Exists(host) && File.Exists(dev)); i++)
@@ -58,7 +60,10 @@ namespace SafConfig.Tests
                     Thread.Sleep(50);
                 }
                 m_Relay = new RelayStandIn(RelayProfile.For(product), password);
-                m_Relay.Start(dev);
+                if (bServe)
+                {
+                    m_Relay.Start(dev);
+                }
                 m_Port = new CPortApp_Uart { PortName = host };
                 Assert.True(m_Port.OpenPort());
             }
@@ -276,26 +281,14 @@ namespace SafConfig.Tests
         [Fact]
         public void UnicastMessage_AfterAStrayByte_WaitsForTheReply()
         {
-            string dir = Directory.CreateTempSubdirectory("relay").FullName;
-            string host = Path.Combine(dir, "host");
-            string dev = Path.Combine(dir, "dev");
-            Process socat = Process.Start(new ProcessStartInfo("socat",
-                "pty,raw,echo=0,link=" + host + " pty,raw,echo=0,link=" + dev) { UseShellExecute = false });
-            for (int i = 0; i < 100 && !(File.Exists(host) && File.Exists(dev)); i++)
+            using (RelayLine line = new RelayLine("8903", 0, false))
+            using (System.IO.Ports.SerialPort devPort = new System.IO.Ports.SerialPort(line.m_Dev, 38400))
             {
-                Thread.Sleep(50);
-            }
-            System.IO.Ports.SerialPort devPort = new System.IO.Ports.SerialPort(dev, 38400);
-            devPort.Open();
-            CPortApp_Uart port = new CPortApp_Uart { PortName = host };
-            try
-            {
-                Assert.True(port.OpenPort());
-                RelayStandIn cRelay = new RelayStandIn(RelayProfile.For("8903"), 0);
+                devPort.Open();
                 CProtocalProcess cProtocal = new CProtocalProcess();
                 cProtocal.SetParam(1, 0, 12);
                 byte[] request = cProtocal.GenerateTxBytes_Read();
-                byte[] reply = cRelay.Answer(request);
+                byte[] reply = line.m_Relay.Answer(request);
                 devPort.Write(new byte[] { 0xE0 }, 0, 1);
                 Thread.Sleep(300);
                 Thread device = new Thread(() =>
@@ -310,17 +303,9 @@ namespace SafConfig.Tests
                 });
                 device.Start();
                 byte[] received = null;
-                port.UnicastMessage(request, ref received);
+                line.m_Port.UnicastMessage(request, ref received);
                 device.Join();
                 Assert.Equal(reply, received);
-            }
-            finally
-            {
-                port.ClosePort();
-                devPort.Close();
-                socat.Kill();
-                socat.WaitForExit();
-                Directory.Delete(dir, true);
             }
         }
 
