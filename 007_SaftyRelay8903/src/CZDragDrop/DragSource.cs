@@ -45,15 +45,40 @@ namespace CZDragDrop
         public delegate void Event_OnDragStart_Handler(UIElement uIElement);
         public delegate void Event_OnDragEnd_Handler();
 
-        /// <summary>
-        /// 开始拖动, 参数为拖动源
-        /// </summary>
-        public event Event_OnDragStart_Handler Event_OnDragStart;
+        private Event_OnDragStart_Handler m_OnDragStart;
+        private Event_OnDragEnd_Handler m_OnDragEnd;
 
         /// <summary>
-        /// 拖动结束 (放下或取消)
+        /// 开始拖动, 参数为拖动源; a handler added again is still called once
         /// </summary>
-        public event Event_OnDragEnd_Handler Event_OnDragEnd;
+        public event Event_OnDragStart_Handler Event_OnDragStart
+        {
+            add
+            {
+                m_OnDragStart -= value;
+                m_OnDragStart += value;
+            }
+            remove
+            {
+                m_OnDragStart -= value;
+            }
+        }
+
+        /// <summary>
+        /// 拖动结束 (放下或取消); a handler added again is still called once
+        /// </summary>
+        public event Event_OnDragEnd_Handler Event_OnDragEnd
+        {
+            add
+            {
+                m_OnDragEnd -= value;
+                m_OnDragEnd += value;
+            }
+            remove
+            {
+                m_OnDragEnd -= value;
+            }
+        }
 
         /// <summary>
         /// 拖放数据中拖动源的格式名
@@ -89,9 +114,9 @@ namespace CZDragDrop
                 return;
             }
             m_PressedElement = null;
-            Event_OnDragStart?.Invoke(element);
+            m_OnDragStart?.Invoke(element);
             DragDrop.DoDragDrop(element, new DataObject(DataFormat, element), DragDropEffects.Move);
-            Event_OnDragEnd?.Invoke();
+            m_OnDragEnd?.Invoke();
         }
     }
 }

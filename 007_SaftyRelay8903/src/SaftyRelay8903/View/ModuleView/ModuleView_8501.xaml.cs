@@ -24,8 +24,6 @@ namespace SaftyRelay8903.View.ModuleView
             Init();
             Loaded += (s, e) =>
             {
-                CZDragDrop.DragSource.m_Draggable.Event_OnDragStart -= M_Draggable_Event_OnDragStart;
-                CZDragDrop.DragSource.m_Draggable.Event_OnDragEnd -= DropTarget_Event_OnDragEnd;
                 CZDragDrop.DragSource.m_Draggable.Event_OnDragStart += M_Draggable_Event_OnDragStart;
                 CZDragDrop.DragSource.m_Draggable.Event_OnDragEnd += DropTarget_Event_OnDragEnd;
             };
@@ -56,8 +54,6 @@ namespace SaftyRelay8903.View.ModuleView
                     });
 
                     CZDragDrop.DragSource.SetDragSourceWithChannel(uIElement.Item, cModuleBase_InputPort);
-                    CZDragDrop.DragSource.m_Draggable.Event_OnDragStart -= M_Draggable_Event_OnDragStart;
-                    CZDragDrop.DragSource.m_Draggable.Event_OnDragEnd -= DropTarget_Event_OnDragEnd;
                     CZDragDrop.DragSource.m_Draggable.Event_OnDragStart += M_Draggable_Event_OnDragStart;
                     CZDragDrop.DragSource.m_Draggable.Event_OnDragEnd += DropTarget_Event_OnDragEnd;
 
@@ -81,8 +77,6 @@ namespace SaftyRelay8903.View.ModuleView
                     });
 
                     CZDragDrop.DragSource.SetDragSourceWithChannel(uIElement.Item, cModuleBase_OutputPort);
-                    CZDragDrop.DragSource.m_Draggable.Event_OnDragStart -= M_Draggable_Event_OnDragStart;
-                    CZDragDrop.DragSource.m_Draggable.Event_OnDragEnd -= DropTarget_Event_OnDragEnd;
                     CZDragDrop.DragSource.m_Draggable.Event_OnDragStart += M_Draggable_Event_OnDragStart;
                     CZDragDrop.DragSource.m_Draggable.Event_OnDragEnd += DropTarget_Event_OnDragEnd;
 

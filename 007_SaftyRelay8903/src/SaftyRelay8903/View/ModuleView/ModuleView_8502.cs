@@ -21,8 +21,6 @@ namespace SaftyRelay8903.View.ModuleView
             Init();
             Loaded += (s, e) =>
             {
-                DragSource.m_Draggable.Event_OnDragStart -= this.M_Draggable_Event_OnDragStart;
-                DragSource.m_Draggable.Event_OnDragEnd -= this.DropTarget_Event_OnDragEnd;
                 DragSource.m_Draggable.Event_OnDragStart += this.M_Draggable_Event_OnDragStart;
                 DragSource.m_Draggable.Event_OnDragEnd += this.DropTarget_Event_OnDragEnd;
             };
@@ -52,8 +50,6 @@ namespace SaftyRelay8903.View.ModuleView
                         Source = cModuleBase_InputPort.m_cPortInformation
                     });
                     DragSource.SetDragSourceWithChannel(channelTemplate.Item, cModuleBase_InputPort);
-                    DragSource.m_Draggable.Event_OnDragStart -= this.M_Draggable_Event_OnDragStart;
-                    DragSource.m_Draggable.Event_OnDragEnd -= this.DropTarget_Event_OnDragEnd;
                     DragSource.m_Draggable.Event_OnDragStart += this.M_Draggable_Event_OnDragStart;
                     DragSource.m_Draggable.Event_OnDragEnd += this.DropTarget_Event_OnDragEnd;
                     DropTarget.SetOnDrop(channelTemplate.Item, this.m_ModuleViewVM.OnDropChannel);
@@ -76,8 +72,6 @@ namespace SaftyRelay8903.View.ModuleView
                         Source = cModuleBase_OutputPort.m_cPortInformation
                     });
                     DragSource.SetDragSourceWithChannel(channelTemplate2.Item, cModuleBase_OutputPort);
-                    DragSource.m_Draggable.Event_OnDragStart -= this.M_Draggable_Event_OnDragStart;
-                    DragSource.m_Draggable.Event_OnDragEnd -= this.DropTarget_Event_OnDragEnd;
                     DragSource.m_Draggable.Event_OnDragStart += this.M_Draggable_Event_OnDragStart;
                     DragSource.m_Draggable.Event_OnDragEnd += this.DropTarget_Event_OnDragEnd;
                     DropTarget.SetOnDrop(channelTemplate2.Item, this.m_ModuleViewVM.OnDropChannel);
